@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Sample listener that logs the category and item index of every upgrade button press.
+/// </summary>
+public class Example_UpgradeButtonOnPress : MonoBehaviour {
+
+    void OnEnable()
+    {
+        UpgradeButton.OnUpgradeButtonPress += SomeFunction;
+    }
+
+    void OnDisable()
+    {
+        UpgradeButton.OnUpgradeButtonPress -= SomeFunction;
+    }
+
+    void SomeFunction(int categoryIndex, int itemIndex)
+    {
+        Debug.Log("categoryIndex: " + categoryIndex + " | itemIndex: " + itemIndex);
+    }
+}

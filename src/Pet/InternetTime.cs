@@ -1,0 +1,182 @@
+using UnityEngine;
+using System.Net;
+using System;
+using UnityEngine.Networking;
+using System.Collections;
+using System.Globalization;
+
+namespace Pet
+{
+    /// <summary>
+    /// Time comes from the HTTP Date header of a web request, not from the device clock.
+    /// </summary>
+    public class InternetTime : MonoBehaviour
+    {
+        /// <summary>
+        /// Requests the time from the web server's date header and passes it to the callback.
+        /// </summary>
+        public static void GetInternetTimeSafe(MonoBehaviour instance, Action<DateTime> callback)
+        {
+            // The coroutine runs on the given behaviour, so disabling or destroying it stops the
+            // request and the callback never fires.
+            instance.StartCoroutine(SetRequest(callback));
+        }
+
+        private static IEnumerator SetRequest(Action<DateTime> callback)
+        {
+            var www = new UnityWebRequest("http://www.google.com");
+            www.downloadHandler = new DownloadHandlerBuffer();
+
+            yield return www.Send();
+
+            DateTime dt;
+
+            // On failure the local clock is passed instead; callers detect that by comparing with
+            // DateTime.Now, which only works because that value is read later and normally
+            // differs.
+            if (www.isError)
+            {
+                dt = DateTime.Now;
+                Debug.Log(www.error);
+            }
+            else
+            {
+                // The header is RFC 1123 in GMT; AssumeUniversal makes the parsed value convert to
+                // local time, so callers get a local DateTime.
+                dt = DateTime.ParseExact(www.GetResponseHeader("date"), "ddd, dd MMM yyyy HH:mm:ss 'GMT'", CultureInfo.InvariantCulture.DateTimeFormat, DateTimeStyles.AssumeUniversal);
+            }
+
+            if (callback != null)
+                callback(dt);
+        }
+
+        /// <summary>
+        /// Reads the time from the web server's date header without waiting for the request.
+        /// </summary>
+        public static DateTime GetInternetTimeFast()
+        {
+            // The request is never sent here, so the header is read before any response exists.
+            try
+            {
+                var www = new UnityWebRequest("http://www.google.com");
+                www.downloadHandler = new DownloadHandlerBuffer();
+                if (www.isError)
+                {
+                    Debug.Log(www.error);
+                }
+                else
+                {
+                    Debug.Log(1);
+                    return DateTime.ParseExact(www.GetResponseHeader("date"), "ddd, dd MMM yyyy HH:mm:ss 'GMT'", CultureInfo.InvariantCulture.DateTimeFormat, DateTimeStyles.AssumeUniversal);
+                }
+            }
+            catch (Exception ex)
+            {
+                Debug.Log("Message: " + ex.Message);
+            }
+
+            // Any failure falls back to the device clock.
+            return DateTime.Now;           
+        }
+
+        public static void GetInternetTimeFast(Action<DateTime> callback)
+        {
+            DateTime t = DateTime.Now;
+
+            try
+            {
+                string url = "http://www.google.com";
+                WWWForm form = new WWWForm();
+                // WWW starts asynchronously and is checked at once, so the header may not be there
+                // yet and the lookup can throw into the catch.
+                WWW www = new WWW(url, form);
+                if (www.error != null)
+                {
+                    print(www.error);
+                }
+                else
+                {
+                    print(www.text);
+                    t = DateTime.ParseExact(www.responseHeaders["date"], "ddd, dd MMM yyyy HH:mm:ss 'GMT'", CultureInfo.InvariantCulture.DateTimeFormat, DateTimeStyles.AssumeUniversal);
+                }
+
+                // The callback is skipped when parsing throws, so callers may never hear back.
+                if (callback != null)
+                    callback(t);
+            }
+            catch (Exception ex)
+            {
+                Debug.Log("Message: " + ex.Message);
+            }
+        }
+
+        public static int DateTimeToSeconds(DateTime dateTime)
+        {
+            // Seconds since year 1 are far beyond int range, so the cast does not hold the real
+            // count for present-day dates.
+            TimeSpan t = dateTime.Subtract(DateTime.MinValue);
+            return (int)t.TotalSeconds;
+        }
+
+        public static bool CheckInternetConnection()
+        {
+            string HtmlText = "http://www.google.com";
+
+            // Synchronous request; it blocks the calling thread until a response or timeout.
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(HtmlText);
+
+            try
+            {
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse()) // 200
+                {
+                    // Accepts 200 through 298; the upper bound is exclusive.
+                    bool status = response.StatusCode >= HttpStatusCode.OK &&
+                           response.StatusCode < (HttpStatusCode)299;  // 299
+
+                    if (status)
+                    {
+                        return true;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Debug.Log(ex.Message);
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Same check as CheckInternetConnection, but invokes the callback only on success.
+        /// </summary>
+        public static bool CheckInternetConnectionCallback(Action callback)
+        {
+            string HtmlText = "http://www.google.com";
+
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(HtmlText);
+
+            try
+            {
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse()) // 200
+                {
+                    bool status = response.StatusCode >= HttpStatusCode.OK &&
+                           response.StatusCode < (HttpStatusCode)299;  // 299
+
+                    if (status)
+                    {
+                        if (callback != null)
+                            callback();
+                        return true;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Debug.Log(ex.Message);
+            }
+
+            return false;
+        }
+    }
+}

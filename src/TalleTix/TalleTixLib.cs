@@ -1,0 +1,19 @@
+using System;
+using UnityEngine;
+
+namespace TalleTix
+{
+    public class TalleTixLib
+    {
+
+    }
+
+    public class EnumOperations
+    {
+        public static T ParseEnum<T>(string value)
+        {
+            // Case-insensitive; throws if the value names no member of T.
+            return (T)Enum.Parse(typeof(T), value, true);
+        }
+    }
+}
