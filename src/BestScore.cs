@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum ScoreType { BestTime, Score, TotalScore }
+
 /// <summary>
 /// Singleton-style component; the last instance to run Awake becomes Instance, and the best score
 /// is loaded from PlayerPrefs key "BestScore".

@@ -1,9 +1,7 @@
-using Chronos;
 using TalleTix;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using AssemblyCSharp;
 
 /// <summary>
 /// Main game script

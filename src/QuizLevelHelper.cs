@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds only a level state value; nothing shown here reads or writes it.
+/// Holds the level set (name and textures) of a quiz category; Quiz reads it from the category prefab.
 /// </summary>
 public class QuizLevelHelper : MonoBehaviour {
 
-    public QuizLevelItem.LvlType currentLvlType;
+    public LvlType currentLvlType;
 }

@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+public enum TypeOfLock { Simple, Shop }
+
+public enum TypeOfReward { Video, Free, Bonus }
+
 /// <summary>
 /// Singleton hub for ad-driven rewards, lock dialogs, soft currency and its animated counter.
 /// </summary>

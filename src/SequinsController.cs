@@ -4,6 +4,14 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 /// <summary>
+/// Currency earned by flipping: UPS units for every `time` seconds of dragging.
+/// </summary>
+public static class SequinCurrency
+{
+	public const int UPS = 1;
+}
+
+/// <summary>
 /// Turns multi-finger drags into sequin rotations by sphere-casting along the drag and flipping the
 /// faces by rotation sign.
 /// </summary>

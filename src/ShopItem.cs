@@ -8,6 +8,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+public enum UpgradeLvlUpType { Simple, CustomLvl }
+
+public enum UpgradeButtonStatus { Bought, AvailableForBuy, Locked }
+
 //Менять и сохранять лвл каждого апгрейда в контексте предмета
 
 [Serializable]

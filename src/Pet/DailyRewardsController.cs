@@ -6,6 +6,15 @@ using UnityEngine.UI;
 
 namespace Pet
 {
+    public enum DailyRewardType { Money, Crystals, GameItem, Custom }
+
+    /// <summary>
+    /// Each value is the number of days in the period.
+    /// </summary>
+    public enum DailyRewardsPeriod { Week = 7, Month = 30 }
+
+    public enum TableGridType { Custom, Center }
+
     public class DailyRewardsController : MonoBehaviour
     {
         public static DailyRewardsController Instance;

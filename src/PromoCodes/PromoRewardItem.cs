@@ -9,6 +9,8 @@ using UnityEngine;
 
 namespace PromoCodes
 {
+public enum PromoRewardItemType { Currency }
+
 [Serializable]
 	public class PromoRewardItem
 {

@@ -8,9 +8,9 @@ namespace TalleTix
 
     }
 
-    public class EnumOperations
+    public static class EnumOperations
     {
-        public static T ParseEnum<T>(string value)
+        public static T ParseEnum<T>(this string value)
         {
             // Case-insensitive; throws if the value names no member of T.
             return (T)Enum.Parse(typeof(T), value, true);

@@ -1,0 +1,28 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The start: does the host's part for the game's scripts. It registers the scenes and assets,
+/// loads the first scene, runs the frames and reads the player's typed lines from standard input.
+/// </summary>
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        var dataPath = Environment.GetEnvironmentVariable("SEQUINS_DATA");
+        if (!string.IsNullOrEmpty(dataPath)) Application.persistentDataPath = dataPath;
+        Host.Reset();
+        Player.RegisterScenes();
+        var player = new Player(Console.Out) { realTime = true };
+        Host.LoadScene("Main");
+        player.Frames(Host.FrameTime);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            Console.WriteLine("> " + line);
+            try { player.Run(line); }
+            catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+        }
+        PlayerPrefs.Save();
+    }
+}
