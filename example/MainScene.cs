@@ -6,7 +6,7 @@ using static Build;
 /// The "Main" scene as code: the "3D" board root, the game, the UI root with the menus, the picture
 /// grids and their lock items, the currency and its dialogs; and the assets it loads.
 /// </summary>
-public static class MainScene
+public static partial class MainScene
 {
     public const float UiScale = 1f / 640f;
 
@@ -18,11 +18,40 @@ public static class MainScene
 
     public static readonly string[] Categories = { "HardTextures", "EasyTextures" };
 
+    // What the scene's builders share: the UI root, the game, the picture menu and its parts.
+    internal static Transform ui;
+    internal static Game game;
+    internal static GameObject pictureMenu;
+    internal static GameObject scroll;
+    internal static GridResizer gridResizer;
+    internal static MakeGenerator makeGenerator;
+    internal static RewardedVideoController rvc;
+
     public static void Register()
     {
         RegisterAssets();
+        RegisterMakeAssets();
+        RegisterQuizAssets();
+        RegisterSymmetryAssets();
+        RegisterRewardAssets();
+        RegisterShopAssets();
+        RegisterSmallPartsAssets();
         Host.RegisterScene("Main", BuildScene);
     }
+
+    // Each group of jobs adds its assets and its objects of the scene in a file of its own.
+    static partial void RegisterMakeAssets();
+    static partial void BuildMake();
+    static partial void RegisterQuizAssets();
+    static partial void BuildQuiz();
+    static partial void RegisterSymmetryAssets();
+    static partial void BuildSymmetryWay();
+    static partial void RegisterRewardAssets();
+    static partial void BuildRewards();
+    static partial void RegisterShopAssets();
+    static partial void BuildShop();
+    static partial void RegisterSmallPartsAssets();
+    static partial void BuildSmallParts();
 
     static void RegisterAssets()
     {
@@ -72,10 +101,6 @@ public static class MainScene
         lockItem.localLockUI = Inactive(Button("Lock", root.transform, lockItem, "ShowLockDialog"));
         lockItem.localShopUI = Inactive(Button("Shop", root.transform, lockItem, "ShowLockDialog"));
         Label("Price", lockItem.localShopUI.transform, "");
-        var extra = Sprite("ExtraLock", root.transform, UnityEngine.Sprite.Blank("extraLock"));
-        var dl = root.AddComponent<DoubleLockItem>();
-        dl.lockItem = lockItem;
-        dl.lockObj = extra.gameObject;
         return root;
     }
 
@@ -131,22 +156,30 @@ public static class MainScene
         game.presetName = "Preset";
         game.menuState = Game.MenuState.Menu;
 
+        MainScene.ui = ui;
+        MainScene.game = game;
         BuildCurrency(ui, game);
         BuildMenus(ui, game);
+        BuildMake();
+        BuildQuiz();
+        BuildSymmetryWay();
+        BuildRewards();
+        BuildShop();
+        BuildSmallParts();
     }
 
     static void BuildCurrency(Transform ui, Game game)
     {
         var rvcGo = Obj("RewardedVideoController", ui);
-        var rvc = Add<RewardedVideoController>(rvcGo);
+        var rvc = MainScene.rvc = Add<RewardedVideoController>(rvcGo);
         rvc.currencyLabel = Label("Currency", ui, "0", new Vector3(250, 600, 0));
         rvc.rewardAmountLabel = Label("VideoRewardAmount", ui, "");
         rvc.rewardAmountLabelFree = Label("FreeRewardAmount", ui, "");
         rvc.rewardAmountLabel.gameObject.SetActive(false);
         rvc.rewardAmountLabelFree.gameObject.SetActive(false);
         rvc.useCustomCurrency = true;
-        rvc.currency = 300;
-        rvc.autogenerateShopPrices = false;
+        rvc.currency = 1500;
+        rvc.autogenerateShopPrices = true;
         rvc.successSound = AudioClip.Blank("success", 0.5f);
         rvc.denySound = AudioClip.Blank("deny", 0.5f);
 
@@ -185,17 +218,41 @@ public static class MainScene
                 new ListItem { typeLock = TypeOfLock.Simple, lockOnStart = true },
                 new ListItem { typeLock = TypeOfLock.Shop, lockOnStart = true, price = 400 },
             } },
+            new ListOfList { name = "Special", startingIndex = 1, listItems = new List<ListItem>
+            {
+                new ListItem { typeLock = TypeOfLock.Simple, lockOnStart = true, lockItem = SpecialPicture(ui) },
+            } },
         };
 
         var adGo = Obj("AdMob", null);
         Add<AdMob>(adGo);
     }
 
+    /// <summary>A picture of its own beside the grids, with a second lock that goes when it is unlocked.</summary>
+    static LockItem SpecialPicture(Transform ui)
+    {
+        var go = Obj("SpecialPicture", ui, new Vector3(0, -500, 0), typeof(UI2DSprite), typeof(BoxCollider), typeof(Item), typeof(UIButton));
+        var item = go.GetComponent<Item>();
+        item.folder = Categories[0]; item.firstSide = "hard0a"; item.secondSide = "hard0b";
+        go.GetComponent<UIButton>().onClick.Add(new EventDelegate(item, "SetTextures"));
+        var lockItem = go.AddComponent<LockItem>();
+        lockItem.useGlobalLock = false;
+        lockItem.typeLock = TypeOfLock.Simple;
+        lockItem.lockOnStart = true;
+        lockItem.localLockUI = Inactive(Button("Lock", go.transform, lockItem, "ShowLockDialog"));
+        var extra = Sprite("ExtraLock", go.transform, UnityEngine.Sprite.Blank("extraLock"));
+        var dl = go.AddComponent<DoubleLockItem>();
+        dl.lockItem = lockItem;
+        dl.lockObj = extra.gameObject;
+        return lockItem;
+    }
+
     static void BuildMenus(Transform ui, Game game)
     {
         // The start menu.
         var title = Label("Title", ui, "Sequins", new Vector3(0, 400, 0)).gameObject;
-        var play = Button("Play", ui, game, "SMain");
+        var play = Button("Play", ui, game, "ShowMenu", false);
+        play.GetComponent<UIButton>().onClick.Add(new EventDelegate(game, "SMain"));
         game.mainMenuObjs = new[] { title, play };
 
         // The picture menus.
@@ -215,11 +272,12 @@ public static class MainScene
         game.quizButtonStrites = Sprites("quizTab", 2);
         game.regularSprites = Sprites("quizTabRegular", 2);
 
-        var scroll = Obj("Scroll", menu.transform, typeof(UIScrollView));
+        pictureMenu = menu;
+        var scroll = MainScene.scroll = Obj("Scroll", menu.transform, typeof(UIScrollView));
         game.scroll = scroll;
         var gridWidget = Obj("Pictures", scroll.transform, typeof(UIWidget), typeof(UIGrid));
         gridWidget.GetComponent<UIWidget>().width = 600;
-        var resizer = Add<GridResizer>(gridWidget);
+        var resizer = gridResizer = Add<GridResizer>(gridWidget);
         resizer.grid = gridWidget.GetComponent<UIGrid>();
         resizer.grid.maxPerLine = 3;
         resizer.widget = gridWidget.GetComponent<UIWidget>();
@@ -230,7 +288,7 @@ public static class MainScene
         game.quizCategoriesGrid = Inactive(Obj("QuizCategories", scroll.transform, typeof(UIGrid)));
         game.quizLevelsGrids = new GameObject[0];
 
-        var selectGo = Obj("SelectGenerator", menu.transform);
+        var selectGo = Obj("SelectGenerator", ui);
         var select = Add<SelectGenerator>(selectGo);
         select.lockItemPrefab = (GameObject)Resources.Load("LockItem");
         select.gridScript = resizer;
@@ -245,7 +303,7 @@ public static class MainScene
         }
         select.itemsSettings = settings;
 
-        var makeGen = Add<MakeGenerator>(Obj("MakeGenerator", menu.transform));
+        var makeGen = makeGenerator = Add<MakeGenerator>(Obj("MakeGenerator", ui));
         makeGen.makeGrid = game.makeGrid;
         makeGen.makeGridResizer = resizer;
         makeGen.presetName = game.presetName;

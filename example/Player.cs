@@ -12,7 +12,7 @@ using UnityEngine.EventSystems;
 /// Reads the player's typed lines and does the host's part for each: taps, drags, typing, sliders,
 /// the inspector, the device's tilt, frames, and the screen, board and preferences as text.
 /// </summary>
-public class Player
+public partial class Player
 {
     readonly TextWriter output;
     /// <summary>Whether frames are paced in real time (the start program) or run at once (tests).</summary>
@@ -23,7 +23,15 @@ public class Player
     public static void RegisterScenes()
     {
         MainScene.Register();
+        RegisterQuizScene();
+        RegisterSymmetryScene();
+        RegisterLoadingScene();
     }
+
+    // The other scenes, each in a file of its own.
+    static partial void RegisterQuizScene();
+    static partial void RegisterSymmetryScene();
+    static partial void RegisterLoadingScene();
 
     public void Frames(float seconds)
     {

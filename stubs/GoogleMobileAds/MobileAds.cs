@@ -40,7 +40,7 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
-            Console.WriteLine("Ad: rewarded video shown");
+            UnityEngine.Host.Print("Ad: rewarded video shown");
             if (OnAdRewarded != null) OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
             if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
         }
@@ -58,7 +58,7 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
-            Console.WriteLine("Ad: interstitial shown");
+            UnityEngine.Host.Print("Ad: interstitial shown");
         }
 
         public void Destroy() { loaded = false; }

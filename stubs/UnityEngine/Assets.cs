@@ -171,7 +171,7 @@ namespace UnityEngine
 
         public bool isPlaying { get { return playing; } }
         public void Play() { playing = clip != null; }
-        public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
+        public void PlayOneShot(AudioClip c, float volumeScale = 1f) { if (c != null) Host.Print("Sound: " + c.name); }
         public void Stop() { playing = false; }
     }
 

@@ -24,6 +24,9 @@ namespace UnityEngine
         static AsyncOperation pendingOperation;
         static int pendingAt;
 
+        /// <summary>Where the stand-ins tell what a person would see or hear (an ad, a sound, a page opened).</summary>
+        public static Action<string> Print = Console.WriteLine;
+
         public static string ActiveScene { get; private set; }
         public static int FrameCount { get; private set; }
 

@@ -141,11 +141,15 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        /// <summary>The object's own components, then those of its children that are active (all with includeInactive).</summary>
         static void Collect<T>(GameObject go, List<T> list, bool includeInactive)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
             foreach (var c in go.components) if (!c.destroyed && c is T t) list.Add(t);
-            for (int i = 0; i < go.transform.childCount; i++) Collect(go.transform.GetChild(i).gameObject, list, includeInactive);
+            for (int i = 0; i < go.transform.childCount; i++)
+            {
+                var child = go.transform.GetChild(i).gameObject;
+                if (includeInactive || child.activeSelf) Collect(child, list, includeInactive);
+            }
         }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)

@@ -101,7 +101,7 @@ namespace UnityEngine
             return op;
         }
 
-        public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
+        public static void OpenURL(string url) { Host.Print("OpenURL: " + url); }
 
         public static AsyncOperation RequestUserAuthorization(UserAuthorization mode) { return new AsyncOperation { done = true }; }
         public static bool HasUserAuthorization(UserAuthorization mode) { return true; }
