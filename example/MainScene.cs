@@ -69,6 +69,8 @@ public static partial class MainScene
             Host.RegisterAsset("SelectTextures" + cat, sprites);
         }
         Host.RegisterAsset("LockItem", LockItemPrefab());
+        foreach (var clip in new[] { ("roll", 2f), ("getReward", 0.5f), ("dailyReward", 0.5f), ("click", 0.2f), ("music", 30f) })
+            Host.RegisterAsset("Sounds/" + clip.Item1, AudioClip.Blank(clip.Item1, clip.Item2));
     }
 
     /// <summary>A sequin: a root with the Sequin component and a collider, and its four faces
@@ -155,6 +157,12 @@ public static partial class MainScene
         game.grey = Color.gray;
         game.presetName = "Preset";
         game.menuState = Game.MenuState.Menu;
+
+        var soundGo = Obj("SoundPlayer", null, typeof(AudioSource));
+        var sounds = Add<SoundPlayer>(soundGo);
+        sounds.oneShotSoundsSource = soundGo.GetComponent<AudioSource>();
+        sounds.loopSoundSource = Add<AudioSource>(soundGo);
+        sounds.sources = new[] { sounds.oneShotSoundsSource, sounds.loopSoundSource };
 
         MainScene.ui = ui;
         MainScene.game = game;
