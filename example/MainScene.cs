@@ -19,13 +19,13 @@ public static partial class MainScene
     public static readonly string[] Categories = { "HardTextures", "EasyTextures" };
 
     // What the scene's builders share: the UI root, the game, the picture menu and its parts.
-    internal static Transform ui;
-    internal static Game game;
-    internal static GameObject pictureMenu;
-    internal static GameObject scroll;
-    internal static GridResizer gridResizer;
-    internal static MakeGenerator makeGenerator;
-    internal static RewardedVideoController rvc;
+    public static Transform ui;
+    public static Game game;
+    public static GameObject pictureMenu;
+    public static GameObject scroll;
+    public static GridResizer gridResizer;
+    public static MakeGenerator makeGenerator;
+    public static RewardedVideoController rvc;
 
     public static void Register()
     {

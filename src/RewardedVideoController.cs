@@ -186,6 +186,7 @@ public class RewardedVideoController : MonoBehaviour {
 			if(lockItems.Count == 0){
 				Debug.LogError("Lock items array is empty!");
 			}else{
+				shopItems.Clear();
 				for(int i = 0; i<lockItems.Count; i++){
 					int levelNumber = lockItems[i].startingIndex;
 					int itemIndex = lockItems[i].startingIndex;
