@@ -106,13 +106,25 @@ public partial class Player
         var parts = path.Split('/');
         foreach (var t in Resources.FindObjectsOfTypeAll<Transform>())
         {
-            if (t.name != parts[parts.Length - 1] || !t.gameObject.activeInHierarchy) continue;
+            if (!Named(t, parts[parts.Length - 1]) || !t.gameObject.activeInHierarchy) continue;
             var p = t;
             int i = parts.Length - 1;
-            while (i > 0 && p.parent != null && p.parent.name == parts[i - 1]) { p = p.parent; i--; }
+            while (i > 0 && p.parent != null && Named(p.parent, parts[i - 1])) { p = p.parent; i--; }
             if (i == 0) return t.gameObject;
         }
         throw new ArgumentException("no active object named " + path);
+    }
+
+    /// <summary>Whether t is named part; "NAME[i]" is the i-th (from 0) child of that name in its parent.</summary>
+    static bool Named(Transform t, string part)
+    {
+        int b = part.IndexOf('[');
+        if (b < 0) return t.name == part;
+        string name = part.Substring(0, b);
+        if (t.name != name || t.parent == null) return false;
+        int n = int.Parse(part.Substring(b + 1, part.Length - b - 2)), k = 0;
+        foreach (Transform s in t.parent) { if (s == t) return k == n; if (s.name == name) k++; }
+        return false;
     }
 
     void Drag(Vector2 from, Vector2 to)
