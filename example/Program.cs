@@ -14,7 +14,7 @@ public static class Program
         Host.Reset();
         Player.RegisterScenes();
         var player = new Player(Console.Out) { realTime = true };
-        Host.LoadScene("Main");
+        Host.LoadScene("Loading");
         player.Frames(Host.FrameTime);
         string line;
         while ((line = Console.ReadLine()) != null)

@@ -13,6 +13,7 @@ namespace UnityEngine
         public const float FrameTime = 1f / 60f;
 
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        static readonly Dictionary<string, float> loadTimes = new Dictionary<string, float>();
         internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -34,13 +35,17 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
-            scenes.Clear(); assets.Clear(); objects.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
+            scenes.Clear(); loadTimes.Clear(); assets.Clear(); objects.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
             pendingScene = null; pendingOperation = null; ActiveScene = null; FrameCount = 0;
             Time.Reset(); Input.Reset(); Screen.width = 720; Screen.height = 1280;
             PlayerPrefs.Load();
         }
 
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
+
+        /// <summary>How long an async load of the scene takes, as the device would take to load it
+        /// (a frame unless the host says otherwise).</summary>
+        public static void SetLoadTime(string name, float seconds) { loadTimes[name] = seconds; }
 
         /// <summary>Keeps an asset (a prefab, texture, sprite, clip) under its Resources path.</summary>
         public static T RegisterAsset<T>(string path, T asset) where T : Object
@@ -163,6 +168,7 @@ namespace UnityEngine
         {
             if (!scenes.ContainsKey(name)) { Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings"); return; }
             pendingScene = name; pendingOperation = op; pendingAt = FrameCount + 1;
+            if (op != null && loadTimes.TryGetValue(name, out var t)) pendingAt = FrameCount + Mathf.Max(1, Mathf.RoundToInt(t / FrameTime));
         }
 
         public static bool IsLoading { get { return pendingScene != null; } }
