@@ -97,7 +97,7 @@ public class BestScore : MonoBehaviour
             if (currentScore <= bestScore || bestScore == 0)
             {
                 PlayerPrefs.SetInt("BestScore", currentScore);
-                newScore = currentScore;
+                newScore = bestScore = currentScore;
             }
         }
         else if (scoreType == ScoreType.Score)
@@ -105,7 +105,7 @@ public class BestScore : MonoBehaviour
             if (currentScore >= bestScore)
             {
                 PlayerPrefs.SetInt("BestScore", currentScore);
-                newScore = currentScore;
+                newScore = bestScore = currentScore;
             }
         }
         else if (scoreType == ScoreType.TotalScore)
