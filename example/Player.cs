@@ -170,7 +170,8 @@ public partial class Player
 
     void ShowObject(GameObject go)
     {
-        output.WriteLine(go.name + (go.activeInHierarchy ? "" : " (inactive)") + " at " + go.transform.position);
+        output.WriteLine(go.name + (go.activeInHierarchy ? "" : " (inactive)") + " at " + go.transform.position
+            + (go.transform.eulerAngles != Vector3.zero ? " turned " + go.transform.eulerAngles : ""));
         foreach (var c in go.GetComponents<Component>())
         {
             output.WriteLine("  " + c.GetType().Name);
