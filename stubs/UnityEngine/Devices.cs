@@ -14,7 +14,8 @@ namespace UnityEngine
             get { return new[] { new WebCamDevice { name = "Back Camera" }, new WebCamDevice { name = "Front Camera", isFrontFacing = true } }; }
         }
 
-        public string deviceName;
+        /// <summary>The device it plays from; the texture is named after it.</summary>
+        public string deviceName { get { return name; } set { name = value; } }
         public bool isPlaying { get; private set; }
 
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)

@@ -88,8 +88,9 @@ namespace UnityEngine
     {
         static string dataPath = Path.Combine(Path.GetTempPath(), "sequins");
 
-        /// <summary>Set by the host before anything is read or saved (tests use a fresh folder).</summary>
-        public static string persistentDataPath { get { return dataPath; } set { dataPath = value; } }
+        /// <summary>Set by the host before anything is read or saved (tests use a fresh folder); the
+        /// folder exists once asked for, as the engine's does.</summary>
+        public static string persistentDataPath { get { Directory.CreateDirectory(dataPath); return dataPath; } set { dataPath = value; } }
         public static bool isLoadingLevel { get { return Host.IsLoading; } }
         public static bool isPlaying = true;
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
