@@ -946,6 +946,8 @@ public class Game : MonoBehaviour
                 painterScr.SetActive(false);
                 ShowPainter(false);
                 rotate = false;
+                // The next painter visit starts again from the first side.
+                paintSide = PaintSide.First;
                 SequinsController.I.enabled = true;
                 SequinsController.I.RotateAllDown();
                 break;
