@@ -11,6 +11,9 @@ public static class Program
     {
         var dataPath = Environment.GetEnvironmentVariable("SEQUINS_DATA");
         if (!string.IsNullOrEmpty(dataPath)) Application.persistentDataPath = dataPath;
+        // The web server the game asks for the time, unless SEQUINS_OFFLINE says there is no network.
+        var server = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("SEQUINS_OFFLINE")) ? WebServer.Start() : null;
+        Console.WriteLine(server != null ? "Web server on " + server.Address : "Offline: no web server");
         Host.Reset();
         Player.RegisterScenes();
         var player = new Player(Console.Out) { realTime = true };
