@@ -108,7 +108,7 @@ namespace Pet
         {
             InternetTime.GetInternetTimeSafe(this, (realDate) =>
             {
-                if (realDate != DateTime.Now)
+                if (realDate != DateTime.MinValue)
                 {
                     currentDate = realDate;
 
@@ -170,7 +170,7 @@ namespace Pet
 
             InternetTime.GetInternetTimeSafe(this, (realDate) =>
             {
-                if (realDate != DateTime.Now)
+                if (realDate != DateTime.MinValue)
                 {
                     currentDate = realDate;
                     isUpdated = false;
@@ -311,7 +311,7 @@ namespace Pet
 
                         InternetTime.GetInternetTimeSafe(this, (realDate) =>
                         {
-                            if (realDate != DateTime.Now)
+                            if (realDate != DateTime.MinValue)
                             {
                                 currentDate = realDate;
 
@@ -457,7 +457,8 @@ namespace Pet
             if (useTable)
                 uiTableScript.columns = (tableGridType == TableGridType.Custom) ? customTableGridCols : 0;
 
-            if (useUIGenerator)
+            // Generates the cells once; a reopened window refreshes them below.
+            if (useUIGenerator && rewardItemsMono.Count == 0)
             {
                 rewardItemsMono.Clear();
 
@@ -523,7 +524,8 @@ namespace Pet
 
         private void UpdateDailyRewardItemsUI()
         {           
-            for (int i = 0; i < (int)rewardsPeriod; i++)
+            // Over the cells made so far: a reset in Init's CheckLastTime comes before they exist.
+            for (int i = 0; i < rewardItemsMono.Count; i++)
             {
                 int dayIndex = i + 1;
                 DailyRewardItem item = dailyRewards[i];
@@ -601,7 +603,7 @@ namespace Pet
             {
                 InternetTime.GetInternetTimeSafe(this, (realDate) =>
                 {
-                    if (realDate != DateTime.Now)
+                    if (realDate != DateTime.MinValue)
                     {
                         currentDate = realDate;
                     }

@@ -31,12 +31,11 @@ namespace Pet
 
             DateTime dt;
 
-            // On failure the local clock is passed instead; callers detect that by comparing with
-            // DateTime.Now, which only works because that value is read later and normally
-            // differs.
+            // On failure DateTime.MinValue is passed; callers test for it (a clock read here never
+            // equalled their own later DateTime.Now).
             if (www.isError)
             {
-                dt = DateTime.Now;
+                dt = DateTime.MinValue;
                 Debug.Log(www.error);
             }
             else
