@@ -154,7 +154,8 @@ public partial class Player
         var sb = new StringBuilder(new string(' ', depth * 2)).Append(go.name);
         foreach (var c in go.GetComponents<Component>())
         {
-            if (c is UILabel l) sb.Append(" \"").Append(l.text).Append('"');
+            if (c is UIWidget w && (!w.enabled || w.color.a <= 0f)) sb.Append(" (hidden)");
+            else if (c is UILabel l) sb.Append(" \"").Append(l.text).Append('"');
             else if (c is UI2DSprite s && s.sprite2D != null) sb.Append(" [").Append(s.sprite2D.name).Append(']');
             else if (c is UITexture t && t.mainTexture != null) sb.Append(" [texture ").Append(t.mainTexture.name).Append(']');
             else if (c is UnityEngine.UI.Text tx) sb.Append(" \"").Append(tx.text).Append('"');
