@@ -58,10 +58,11 @@ public class EditorController : MonoBehaviour {
             Debug.Log("set");
         }
 
-        // Only reskins existing levels' child sprites to the dot; child 0 is skipped in each
-        // level. The else branch just clears a flag that is already false.
+        // Creates the next level, then reskins every level's child sprites to the dot; child 0 is
+        // skipped in each level. The else branch just clears a flag that is already false.
         if (createLvl)
         {
+            CreateSymmetryLevel();
             foreach (GameObject g in symScr.lvl)
             {
                 for (int i = 1; i < g.transform.childCount; i++)
