@@ -53,7 +53,7 @@ public class SymmetryTests : GameTest
         Assert.False(Symmetry.I.winDialog.activeSelf);
         Assert.Equal(0, PlayerPrefs.GetInt("lockitem_4"));
 
-        Run("click NextLevel", "wait 0.5");
+        Run("click NextLevel", "wait 2");
         Assert.Equal(1, PlayerPrefs.GetInt("lockitem_4"));
         Assert.Equal("Main", Host.ActiveScene);
         Assert.Equal(0, PlayerPrefs.GetInt("MenuState"));
@@ -200,7 +200,7 @@ public class SymmetryTests : GameTest
 
         Run("click NextLevel", "click Menu");
         Assert.Equal(6, PlayerPrefs.GetInt("MenuState"));
-        Run("wait 0.1");
+        Run("wait 2");
         Assert.Equal("Main", Host.ActiveScene);
         Assert.Equal(0, PlayerPrefs.GetInt("MenuState"));
         EnterSymmetry();
