@@ -68,7 +68,9 @@ public class SequinsController : MonoBehaviour, IDragHandler, IPointerUpHandler,
 	public bool canDown = true;
 
 	void Awake(){
-		I = this;
+		// The kept board's controller stays: the copy that Main builds again is destroyed with
+		// its "3D" by Segmenting and must not take over.
+		if(I == null) I = this;
 	}
 
 	void Start(){
