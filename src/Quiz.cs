@@ -97,6 +97,13 @@ public class Quiz : MonoBehaviour
         Segmenting.I.Change();
         sController = SequinsController.I;
 
+        // Timer state is only checked when the mode is stored as unavailable or has no record,
+        // before the attempts are read, so a finished cooldown's restored attempts count.
+        if (PlayerPrefs.GetInt("Available" + PlayerPrefs.GetString("QuizMode")) == 0 || !PlayerPrefs.HasKey("Available" + PlayerPrefs.GetString("QuizMode")))
+        {
+            CheckLastTimeOnStart();
+        }
+
         if (PlayerPrefs.HasKey("Attempts" + PlayerPrefs.GetString("QuizMode")))
         {
             attempts = PlayerPrefs.GetInt("Attempts" + PlayerPrefs.GetString("QuizMode"));
@@ -121,18 +128,12 @@ public class Quiz : MonoBehaviour
         Segmenting.I.SetTexture(null, 1, side1Color);
         UpdateLevel();
 
-        // Timer state is only checked when the mode is stored as unavailable or has no record.
-        if (PlayerPrefs.GetInt("Available" + PlayerPrefs.GetString("QuizMode")) == 0 || !PlayerPrefs.HasKey("Available" + PlayerPrefs.GetString("QuizMode")))
-        {
-            CheckLastTimeOnStart();
-        }
+        // numAd is read before CloseLevel, which offers the video while skips are left.
+        numAd = PlayerPrefs.GetInt("NumAd" + PlayerPrefs.GetString("QuizMode"));
         if (!available)
         {
             CloseLevel();
         }
-        // numAd is read after CloseLevel, so CloseLevel sees the field's default, not the stored
-        // count.
-        numAd = PlayerPrefs.GetInt("NumAd" + PlayerPrefs.GetString("QuizMode"));
     }
 
     void Update()
@@ -160,8 +161,8 @@ public class Quiz : MonoBehaviour
             sController.canRotate = false;
         }
 
-        // Each lift of the fingers counts as one touch; after the second, flipping stays off, so
-        // at most two rounds of flipping happen.
+        // Each lift of the fingers counts as one touch; after the third, flipping stays off, so
+        // at most three rounds of flipping happen.
         if (sController.canRotate == false && sController.fingers.Count == 0 && counterTouches <= 2 && available)
         {
             if (counterTouches < 2)
@@ -455,12 +456,10 @@ public class Quiz : MonoBehaviour
                 if (difference.TotalSeconds >= delay)
                 {
                     available = true;
-                    // The restore here writes keys under gameObject.name, while the reads use the
-                    // QuizMode value.
-                    PlayerPrefs.SetInt("Available" + gameObject.name, 1);
-                    PlayerPrefs.SetInt("Attempts" + gameObject.name, 5);
+                    PlayerPrefs.SetInt("Available" + PlayerPrefs.GetString("QuizMode"), 1);
+                    PlayerPrefs.SetInt("Attempts" + PlayerPrefs.GetString("QuizMode"), 5);
 
-                    if (PlayerPrefs.HasKey("NumAd" + gameObject.name) && PlayerPrefs.GetInt("NumAd" + gameObject.name) == 0)
+                    if (PlayerPrefs.HasKey("NumAd" + PlayerPrefs.GetString("QuizMode")) && PlayerPrefs.GetInt("NumAd" + PlayerPrefs.GetString("QuizMode")) == 0)
                     {
                         PlayerPrefs.SetInt("NumAd" + PlayerPrefs.GetString("QuizMode"), 2);
                     }
