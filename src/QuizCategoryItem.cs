@@ -87,7 +87,7 @@ public class QuizCategoryItem : MonoBehaviour
 
                     if (PlayerPrefs.HasKey("NumAd" + gameObject.name) && PlayerPrefs.GetInt("NumAd" + gameObject.name) == 0)
                     {
-                        PlayerPrefs.SetInt("NumAd" + PlayerPrefs.GetString("QuizMode"), 2);
+                        PlayerPrefs.SetInt("NumAd" + gameObject.name, 2);
                     }
 
                     timeLable.transform.parent.gameObject.SetActive(false);
@@ -116,7 +116,7 @@ public class QuizCategoryItem : MonoBehaviour
             gameObject.GetComponent<BoxCollider>().enabled = true;
             PlayerPrefs.SetInt("NumAd" + gameObject.name, 2);
             PlayerPrefs.SetInt("Available" + gameObject.name, 1);
-            PlayerPrefs.SetInt("Attempts" + PlayerPrefs.GetString("QuizMode"), 5);
+            PlayerPrefs.SetInt("Attempts" + gameObject.name, 5);
         }
     }
 }

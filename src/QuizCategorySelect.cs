@@ -100,6 +100,7 @@ public class QuizCategorySelect : MonoBehaviour
             levelItems[i].index = (i + 1) * 10 + catIndex;
             levelItems[i].number.text = (i + 1).ToString();
             levelItems[i].lvlType = QuizLevelItem.LvlType.Closed;
+            levelItems[i].stars = QuizLevelItem.Stars.Zero;
             levelItems[i].gameObject.SetActive(true);
         }
         // Right after the loop this is always Closed, so the first level of every category starts
