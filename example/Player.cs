@@ -106,13 +106,24 @@ public partial class Player
         var parts = path.Split('/');
         foreach (var t in Resources.FindObjectsOfTypeAll<Transform>())
         {
-            if (t.name != parts[parts.Length - 1] || !t.gameObject.activeInHierarchy) continue;
+            if (!Named(t, parts[parts.Length - 1]) || !t.gameObject.activeInHierarchy) continue;
             var p = t;
             int i = parts.Length - 1;
-            while (i > 0 && p.parent != null && p.parent.name == parts[i - 1]) { p = p.parent; i--; }
+            while (i > 0 && p.parent != null && Named(p.parent, parts[i - 1])) { p = p.parent; i--; }
             if (i == 0) return t.gameObject;
         }
         throw new ArgumentException("no active object named " + path);
+    }
+
+    /// <summary>NAME, or NAME#N: the N-th child of that name under its parent (pooled items share a name).</summary>
+    static bool Named(Transform t, string part)
+    {
+        int hash = part.IndexOf('#');
+        if (hash < 0) return t.name == part;
+        if (t.name != part.Substring(0, hash) || t.parent == null) return false;
+        int n = 0;
+        foreach (Transform c in t.parent) { if (c.name == t.name) n++; if (c == t) break; }
+        return n == int.Parse(part.Substring(hash + 1));
     }
 
     void Drag(Vector2 from, Vector2 to)
