@@ -106,14 +106,35 @@ public static partial class MainScene
         return root;
     }
 
+    /// <summary>A scene's touch input on the board: the board camera (unless the scene has one), the
+    /// board's plane and SequinsController.</summary>
+    public static SequinsController BoardInput(Camera boardCam)
+    {
+        var touch = Obj("Touch", null);
+        if (boardCam == null)
+        {
+            boardCam = Obj("BoardCamera", touch.transform, new Vector3(0, 0, -10), typeof(Camera)).GetComponent<Camera>();
+            boardCam.orthographicSize = 6.4f;
+        }
+        var plane = new GameObject("Board", typeof(RectTransform));
+        plane.transform.SetParent(touch.transform, false);
+        var sc = Add<SequinsController>(touch);
+        sc.main = (RectTransform)plane.transform;
+        sc.cam = boardCam;
+        sc.maxFingers = 2;
+        sc.distance = 0.35f;
+        sc.z = 0.2f; sc.z1 = 0.02f;
+        return sc;
+    }
+
     static void BuildScene()
     {
         // ---- the board ----
+        // The "3D" root (Segmenting, the two boards) is kept across scenes; each scene has its own
+        // touch input and board camera.
         var root3d = Obj("3D", null);
-        var boardCam = Obj("BoardCamera", root3d.transform, new Vector3(0, 0, -10), typeof(Camera)).GetComponent<Camera>();
-        boardCam.orthographicSize = 6.4f;
-        var main = new GameObject("Board", typeof(RectTransform));
-        main.transform.SetParent(root3d.transform, false);
+        var sc = BoardInput(null);
+        var boardCam = sc.cam;
         var def = Obj("def", root3d.transform);
         var mini = Obj("mini", root3d.transform);
         var eventBg = Obj("EventBg", root3d.transform);
@@ -132,12 +153,6 @@ public static partial class MainScene
         seg.def = def; seg.mini = mini;
         seg.prefab = (GameObject)Resources.Load("Sequin");
 
-        var sc = Add<SequinsController>(root3d);
-        sc.main = (RectTransform)main.transform;
-        sc.cam = boardCam;
-        sc.maxFingers = 2;
-        sc.distance = 0.35f;
-        sc.z = 0.2f; sc.z1 = 0.02f;
         sc.sequinsParent = def;
 
         // ---- the UI: a root far beside the board, in pixels ----

@@ -15,6 +15,7 @@ public partial class Player
         var game = Add<Game>(Obj("Game", null));
         game.menuState = Game.MenuState.Quiz;
         Add<AdMob>(Obj("AdMob", null));
+        MainScene.BoardInput(null);
         var ui = Obj("UI Root", null, new Vector3(100, 0, 0)).transform;
         ui.localScale = new Vector3(MainScene.UiScale, MainScene.UiScale, MainScene.UiScale);
 

@@ -68,6 +68,7 @@ public partial class Player
         // board's camera is.
         var mainCam = Obj("MainCamera", null, new Vector3(0, 0, -10), typeof(Camera)).GetComponent<Camera>();
         mainCam.orthographicSize = 6.4f;
+        MainScene.BoardInput(mainCam);
         var uiCam = Obj("UICamera", null, new Vector3(100, 0, -10), typeof(Camera), typeof(UICamera));
         uiCam.GetComponent<Camera>().orthographicSize = 1f;
         var ui = Obj("UI Root", null, new Vector3(100, 0, 0)).transform;

@@ -68,9 +68,7 @@ public class SequinsController : MonoBehaviour, IDragHandler, IPointerUpHandler,
 	public bool canDown = true;
 
 	void Awake(){
-		// The kept board's controller stays: the copy that Main builds again is destroyed with
-		// its "3D" by Segmenting and must not take over.
-		if(I == null) I = this;
+		I = this;
 	}
 
 	void Start(){

@@ -340,10 +340,9 @@ public class Symmetry : MonoBehaviour
             Invoke("UpdateSequins", 1);
             Invoke("CheckWin", 2);
             SequinsController.I.RotateAllDown();
+            SequinsController.I.enabled = true;
             play = true;
         }
-        // Also at the set's end: the board outlives this scene and is flipped again in Main.
-        SequinsController.I.enabled = true;
         SequinsController.I.ClearFingers();
     }
 

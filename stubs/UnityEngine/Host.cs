@@ -162,6 +162,9 @@ namespace UnityEngine
             finally { building = false; }
             foreach (var go in objects.ToArray())
                 if (!before.Contains(go) && go.transform.parent == null) Activate(go);
+            // What the new scene destroyed while waking goes before its first frame (it gets no Start).
+            foreach (var d in toDestroy.ToArray())
+                if (d.at <= Time.time) { toDestroy.Remove(d); DestroyNow(d.obj); }
         }
 
         internal static void RequestLoad(string name, AsyncOperation op)
