@@ -305,8 +305,8 @@ public static partial class MainScene
         resizer.grid.maxPerLine = 3;
         resizer.widget = gridWidget.GetComponent<UIWidget>();
         resizer.SizeMultiplier = 0.3f; resizer.WidthMultiplier = 0.33f; resizer.HeightMultiplier = 0.33f;
-        game.hardGrid = Inactive(Obj("HardGrid", scroll.transform));
-        game.easyGrid = Inactive(Obj("EasyGrid", scroll.transform));
+        // The hard and easy pictures share the one pooled grid that SelectGenerator fills.
+        game.hardGrid = game.easyGrid = gridWidget;
         game.makeGrid = Inactive(Obj("MakeGrid", scroll.transform, typeof(UIGrid)));
         game.quizCategoriesGrid = Inactive(Obj("QuizCategories", scroll.transform, typeof(UIGrid)));
         game.quizLevelsGrids = new GameObject[0];

@@ -30,10 +30,12 @@ public class MenuTests : GameTest
         Assert.Equal("hard1a", Find("LockItemSimple1").GetComponent<Item>().firstSide);
         Assert.Contains("Ad: interstitial shown", printed);
 
+        Run("click Quiz");
+        Assert.False(MainScene.gridResizer.gameObject.activeSelf);
         Run("click Easy");
         Assert.Equal("easyTab1", Game.I.easyButton.sprite2D.name);
         Assert.Equal("hardTab0", Game.I.hardButton.sprite2D.name);
-        Assert.False(Game.I.hardGrid.activeSelf);
+        Assert.Equal(Game.Mode.Easy, Game.I.mode);
         Assert.Equal(new[] { "LockItemSimple0", "LockItemSimple1", "LockItemSimple2", "LockItemShop3" }, Pictures());
         Assert.Equal("EasyTextures", Find("LockItemSimple1").GetComponent<Item>().folder);
 
