@@ -93,8 +93,9 @@ public class MenuTests : GameTest
         Assert.Equal("+2050", MainScene.rvc.rewardAmountLabel.text);
 
         printed.Clear();
-        Run("click LockItemShop3/Shop");
+        Run("click LockItemShop3");
         Assert.True(Find("ChoiceLockDialog").activeSelf);
+        Assert.Equal(Game.MenuState.Main, Game.I.menuState);
         Run("click ChoiceBuy", "click ShopYes");
         Assert.Equal(new[] { "Sound: deny" }, printed);
         Assert.Equal(0, PlayerPrefs.GetInt("lockitem_4"));

@@ -133,6 +133,13 @@ public class UICamera : MonoBehaviour
         if (go == null || !go.activeInHierarchy) return false;
         var col = go.GetComponent<Collider>();
         if (col == null || !col.enabled) return false;
+        // A child drawn over the same spot (a lock or a cover) with an enabled collider takes the tap.
+        foreach (Transform t in go.transform)
+        {
+            var c = t.GetComponent<Collider>();
+            if (t.gameObject.activeSelf && c != null && c.enabled && Vector3.Distance(t.position, go.transform.position) < 1e-4f)
+                return Tap(t.gameObject);
+        }
         go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
