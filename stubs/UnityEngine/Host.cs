@@ -191,7 +191,6 @@ namespace UnityEngine
                 LoadScene(s);
                 if (op != null) op.done = true;
             }
-            Time.BeginFrame();
             bool any = true;
             while (any)
             {

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static int frameCount { get { return Host.FrameCount; } }
 
         internal static void Reset() { timeScale = 1f; time = 0; unscaledTime = 0; }
-        internal static void BeginFrame() { }
         internal static void EndFrame() { time += deltaTime; unscaledTime += unscaledDeltaTime; }
     }
 
