@@ -120,7 +120,6 @@ public class EventDelegate
         foreach (var d in list.ToArray()) d.Execute();
     }
 
-    public static void Add(List<EventDelegate> list, Action call) { list.Add(new EventDelegate(call)); }
 }
 
 /// <summary>Delivers taps as NGUI's camera does.</summary>
@@ -201,7 +200,6 @@ public class UIGrid : MonoBehaviour
 public class UITable : MonoBehaviour
 {
     public int columns;
-    public Vector2 padding;
 
     /// <summary>Lays the active children out in `columns` columns (0: one row), sized by their widgets.</summary>
     public void Reposition()
@@ -212,7 +210,7 @@ public class UITable : MonoBehaviour
         {
             if (!t.gameObject.activeSelf) continue;
             var w = t.GetComponent<UIWidget>();
-            float cw = (w != null ? w.width : 100) + padding.x * 2, ch = (w != null ? w.height : 100) + padding.y * 2;
+            float cw = w != null ? w.width : 100, ch = w != null ? w.height : 100;
             if (columns > 0 && i > 0 && i % columns == 0) { x = 0; y -= rowHeight; rowHeight = 0; }
             t.localPosition = new Vector3(x, y, t.localPosition.z);
             x += cw; rowHeight = Mathf.Max(rowHeight, ch);
@@ -242,12 +240,9 @@ public class UIScrollView : MonoBehaviour
 
 public class UICenterOnChild : MonoBehaviour
 {
-    public Transform centeredObject;
-
     /// <summary>Moves the scroll view's content so that the target stands at its centre.</summary>
     public void CenterOn(Transform target)
     {
-        centeredObject = target;
         var view = GetComponentInParentScroll();
         if (view != null && target != null)
             view.transform.localPosition = -transform.localPosition - target.localPosition;
@@ -266,7 +261,6 @@ public class UICenterOnChild : MonoBehaviour
 
 public class UISlider : MonoBehaviour
 {
-    public static UISlider current;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     [SerializeField] float mValue = 1f;
 
@@ -279,9 +273,7 @@ public class UISlider : MonoBehaviour
             float v = Mathf.Clamp01(value);
             if (v == mValue) return;
             mValue = v;
-            current = this;
             EventDelegate.Execute(onChange);
-            current = null;
         }
     }
 }
@@ -326,8 +318,6 @@ public abstract class UITweener : MonoBehaviour
     [NonSerialized] float direction = 1f;
     [NonSerialized] float delayLeft;
 
-    public float tweenFactor { get { return factor; } set { factor = Mathf.Clamp01(value); Sample(factor, false); } }
-
     protected virtual void Start() { delayLeft = delay; }
 
     /// <summary>Advances in real time over duration; a finished tween sets its end value and turns off.</summary>
@@ -345,7 +335,7 @@ public abstract class UITweener : MonoBehaviour
         }
     }
 
-    public void Sample(float f, bool isFinished) { OnUpdate(animationCurve != null ? animationCurve.Evaluate(f) : f, isFinished); }
+    void Sample(float f, bool isFinished) { OnUpdate(animationCurve != null ? animationCurve.Evaluate(f) : f, isFinished); }
 
     protected abstract void OnUpdate(float factor, bool isFinished);
 
@@ -428,5 +418,4 @@ public static class NGUITools
 public static class RealTime
 {
     public static float deltaTime { get { return Time.unscaledDeltaTime; } }
-    public static float time { get { return Time.realtimeSinceStartup; } }
 }

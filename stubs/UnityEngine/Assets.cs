@@ -7,13 +7,11 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public TextureWrapMode wrapMode;
     }
 
     public class Texture2D : Texture
@@ -36,7 +34,6 @@ namespace UnityEngine
 
         public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
         public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
 
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
@@ -87,10 +84,7 @@ namespace UnityEngine
         }
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
+    public class Shader : Object { }
 
     public class Material : Object
     {
@@ -107,7 +101,6 @@ namespace UnityEngine
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { scales["_MainTex"] = value; } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { offsets["_MainTex"] = value; } }
 
         public void SetTexture(string n, Texture t) { textures[n] = t; }
         public Texture GetTexture(string n) { return textures.TryGetValue(n, out var t) ? t : null; }
@@ -152,8 +145,6 @@ namespace UnityEngine
         public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
     }
 
-    public class MeshRenderer : Renderer { }
-
     public class AudioClip : Object
     {
         public float length;
@@ -165,7 +156,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute, playOnAwake;
+        public bool loop, mute;
         public float pitch = 1f, volume = 1f, spatialBlend;
         [NonSerialized] bool playing;
 

@@ -4,14 +4,13 @@ namespace UnityEngine
     public struct WebCamDevice
     {
         public string name;
-        public bool isFrontFacing;
     }
 
     public class WebCamTexture : Texture
     {
         public static WebCamDevice[] devices
         {
-            get { return new[] { new WebCamDevice { name = "Back Camera" }, new WebCamDevice { name = "Front Camera", isFrontFacing = true } }; }
+            get { return new[] { new WebCamDevice { name = "Back Camera" }, new WebCamDevice { name = "Front Camera" } }; }
         }
 
         /// <summary>The device it plays from; the texture is named after it.</summary>

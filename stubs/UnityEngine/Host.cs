@@ -17,7 +17,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour target, string method, float at, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(MonoBehaviour target, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object obj, float at)> toDestroy = new List<(Object, float)>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static bool building;
@@ -178,10 +178,6 @@ namespace UnityEngine
 
         // ---- frames ----
 
-        public static void RunFrames(int count) { for (int i = 0; i < count; i++) Frame(); }
-
-        public static void RunSeconds(float seconds) { RunFrames(Mathf.Max(1, Mathf.RoundToInt(seconds / FrameTime))); }
-
         public static void Frame()
         {
             if (pendingScene != null && FrameCount >= pendingAt)
@@ -209,7 +205,6 @@ namespace UnityEngine
                 if (inv.at > Time.time || !invokes.Contains(inv)) continue;
                 invokes.Remove(inv);
                 if (inv.target.destroyed) continue;
-                if (inv.repeat >= 0) invokes.Add((inv.target, inv.method, inv.at + Mathf.Max(inv.repeat, FrameTime), inv.repeat));
                 var m = FindMethod(inv.target.GetType(), inv.method, 0);
                 if (m != null) m.Invoke(inv.target, null);
             }
@@ -288,9 +283,9 @@ namespace UnityEngine
                 if (co.owner == (object)owner && (methodName == null || co.methodName == methodName)) { co.done = true; coroutines.Remove(co); }
         }
 
-        internal static void Invoke(MonoBehaviour target, string method, float delay, float repeat)
+        internal static void Invoke(MonoBehaviour target, string method, float delay)
         {
-            invokes.Add((target, method, Time.time + delay, repeat));
+            invokes.Add((target, method, Time.time + delay));
         }
 
         internal static void CancelInvoke(MonoBehaviour target, string method)
@@ -298,10 +293,6 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invokes.Exists(i => i.target == (object)target && i.method == method);
-        }
 
         // ---- messages ----
 
@@ -404,8 +395,7 @@ namespace UnityEngine
             {
                 dst = CloneStructure(srcGo, map);
                 foreach (var pair in new List<KeyValuePair<object, object>>(map))
-                    if (pair.Key is Component sc && !(sc is Transform)) CopyFields(sc, pair.Value, map);
-                    else if (pair.Key is Transform st) CopyFields(st, pair.Value, map);
+                    if (pair.Key is Component sc) CopyFields(sc, pair.Value, map);
                 dst.name = srcGo.name + "(Clone)";
                 if (parent != null) dst.transform.SetParent(parent, placed);
                 if (placed) { dst.transform.position = position; dst.transform.rotation = rotation; }

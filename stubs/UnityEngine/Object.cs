@@ -46,11 +46,6 @@ namespace UnityEngine
         }
         public static Object Instantiate(Object original) { return Host.Clone(original, null); }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (var b in Host.AllComponents()) if (b is T t && b.gameObject.activeInHierarchy) return t;
-            return null;
-        }
     }
 
     public class GameObject : Object
@@ -231,13 +226,10 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) { Host.StopCoroutines(this, methodName); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
 
-        public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.Invoke(this, methodName, time, repeatRate); }
+        public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time); }
         public void CancelInvoke() { Host.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -281,7 +273,5 @@ namespace UnityEngine
     {
         internal bool done;
         public virtual bool isDone { get { return done; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation = true;
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static int frameCount { get { return Host.FrameCount; } }
 
         internal static void Reset() { timeScale = 1f; time = 0; unscaledTime = 0; }
         internal static void EndFrame() { time += deltaTime; unscaledTime += unscaledDeltaTime; }
@@ -60,9 +59,7 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteKey(string key) { values.Remove(key); }
-        public static void DeleteAll() { values.Clear(); }
         public static void SetInt(string key, int value) { values[key] = "i" + value; }
-        public static void SetFloat(string key, float value) { values[key] = "f" + value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
         public static void SetString(string key, string value) { values[key] = "s" + value; }
 
         public static int GetInt(string key, int defaultValue = 0)
@@ -70,10 +67,6 @@ namespace UnityEngine
             return values.TryGetValue(key, out var v) && v[0] == 'i' ? int.Parse(v.Substring(1)) : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return values.TryGetValue(key, out var v) && v[0] == 'f' ? float.Parse(v.Substring(1), System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
-        }
 
         public static string GetString(string key, string defaultValue = "")
         {
@@ -91,8 +84,6 @@ namespace UnityEngine
         /// folder exists once asked for, as the engine's does.</summary>
         public static string persistentDataPath { get { Directory.CreateDirectory(dataPath); return dataPath; } set { dataPath = value; } }
         public static bool isLoadingLevel { get { return Host.IsLoading; } }
-        public static bool isPlaying = true;
-        public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 
         public static AsyncOperation LoadLevelAsync(string name)
         {
@@ -106,8 +97,6 @@ namespace UnityEngine
         public static AsyncOperation RequestUserAuthorization(UserAuthorization mode) { return new AsyncOperation { done = true }; }
         public static bool HasUserAuthorization(UserAuthorization mode) { return true; }
     }
-
-    public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
 
     public static class Screen
     {

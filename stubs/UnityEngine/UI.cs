@@ -17,7 +17,6 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        public int pointerId;
         public Vector2 position;
         public Vector2 delta;
     }

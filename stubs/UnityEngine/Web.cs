@@ -104,7 +104,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public bool isDone { get { return task != null && task.IsCompleted; } }
         public bool isError { get { return error != null; } }
-        public bool isNetworkError { get { return error != null && responseCode == 0; } }
 
         public AsyncOperation Send() { return SendWebRequest(); }
 
