@@ -136,7 +136,6 @@ public partial class Player
         for (int i = 1; i <= steps; i++)
         {
             Vector2 p = from + (to - from) * ((float)i / steps);
-            data.delta = p - data.position;
             data.position = p;
             foreach (var h in Handlers<IDragHandler>()) h.OnDrag(data);
             Frames(Host.FrameTime);
