@@ -41,22 +41,22 @@ public static partial class MainScene
 
     static void BuildRewardDialogs()
     {
-        var free = rvc.rewardDialogUIFree.transform;
-        Label("Text", free, "A free gift:");
-        rvc.rewardAmountLabelFree.transform.SetParent(free, false);
-        rvc.rewardAmountLabelFree.gameObject.SetActive(true);
-        Button("FreeRewardYes", free, rvc, "RewardDialogYes");
-        Button("FreeRewardClose", free, rvc, "CloseRewardDialog");
-        var video = rvc.rewardDialogUI.transform;
-        Label("Text", video, "Watch a video for:");
-        rvc.rewardAmountLabel.transform.SetParent(video, false);
-        rvc.rewardAmountLabel.gameObject.SetActive(true);
-        Button("RewardYes", video, rvc, "RewardDialogYes");
-        Button("RewardClose", video, rvc, "CloseRewardDialog");
+        RewardDialog(rvc.rewardDialogUIFree.transform, "A free gift:", rvc.rewardAmountLabelFree, "FreeReward");
+        RewardDialog(rvc.rewardDialogUI.transform, "Watch a video for:", rvc.rewardAmountLabel, "Reward");
         var bonus = rvc.bonusDialogUI;
         Label("Text", bonus.transform, "Watch a video for a bonus?");
         Button("BonusYes", bonus.transform, rvc, "RewardDialogYes");
         Button("BonusClose", bonus.transform, null, null).GetComponent<UIButton>().onClick.Add(new EventDelegate(() => bonus.SetActive(false)));
+    }
+
+    /// <summary>A reward dialog: its text, its amount label, and its yes and close buttons.</summary>
+    static void RewardDialog(Transform dialog, string text, UILabel amount, string prefix)
+    {
+        Label("Text", dialog, text);
+        amount.transform.SetParent(dialog, false);
+        amount.gameObject.SetActive(true);
+        Button(prefix + "Yes", dialog, rvc, "RewardDialogYes");
+        Button(prefix + "Close", dialog, rvc, "CloseRewardDialog");
     }
 
     /// <summary>A gift button that is free again `period` seconds after it was taken.</summary>
