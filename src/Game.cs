@@ -361,9 +361,11 @@ public class Game : MonoBehaviour
     public void UpdateSelectMode()
     {
         // A nonzero "MenuState" means another scene asked to reopen a menu; it is reset to 0 below
-        // so it is used only once.
+        // so it is used only once. The start menu is left first, as Play does, so that menu shows.
         if (PlayerPrefs.HasKey("MenuState") && PlayerPrefs.GetInt("MenuState") != 0)
         {
+            ShowMenu(false);
+            ShowMain();
             switch (PlayerPrefs.GetInt("MenuState"))
             {
                 // 6 and 7 are the ordinals of MenuState.Symmetry and MenuState.Quiz, but here they

@@ -76,10 +76,10 @@ public class QuizTests : GameTest
         Assert.Equal("Main", Host.ActiveScene);
         Assert.Equal(Game.Mode.Quiz, Game.I.mode);
         Assert.Equal(0, PlayerPrefs.GetInt("MenuState"));
-        Assert.True(Game.I.quizLevelsGrids[0].activeSelf);
+        Assert.False(Shown("Title"));
 
-        // The next level plays on the board that was kept.
-        Run("click Play", "wait 0.5", "click Quiz", "click Drinks", "wait 0.2", "click QuizLevel[1]/Open", "wait 0.2", "drag 360 400 360 900");
+        // Main comes back on the category's levels; the next one plays on the board that was kept.
+        Run("click QuizLevel[1]/Open", "wait 0.2", "drag 360 400 360 900");
         Assert.Equal(1, Quiz.I.counterTouches);
     }
 
@@ -92,8 +92,7 @@ public class QuizTests : GameTest
         Assert.Equal(2, PlayerPrefs.GetInt("Stars15"));
 
         PlayerPrefs.SetInt("State35", 0);
-        Run("wait 3", "click Levels", "wait 0.5");
-        StartLevel("Drinks", 3);
+        Run("wait 3", "click Levels", "wait 0.5", "click QuizLevel[2]/Open", "wait 0.2");
         Run("drag 200 400 200 900", "drag 300 400 300 900", "drag 400 400 400 900");
         int flipped = Segmenting.I.mini.GetComponentsInChildren<Sequin>().Count(s => s.sides[0].activeSelf);
         Run("drag 500 400 500 900");         // a fourth round flips nothing
@@ -118,7 +117,8 @@ public class QuizTests : GameTest
         Assert.False(Shown("WinDialog"));
         Assert.Equal(3, PlayerPrefs.GetInt("Stars59"));
         Assert.False(PlayerPrefs.HasKey("Stars69"));
-        Run("click Categories", "wait 0.5", "click Play", "wait 0.5", "click Quiz");
+        Run("click Categories", "wait 0.5");
+        Assert.False(Shown("Title"));
         Assert.Equal("5/5", Find("Products/Progress").GetComponent<UILabel>().text);
     }
 
@@ -132,9 +132,9 @@ public class QuizTests : GameTest
         Assert.Equal(4, PlayerPrefs.GetInt("AttemptsDrinks"));
         Assert.Equal(3, Quiz.I.answers.Count(a => a.gameObject.activeInHierarchy));
 
+        // Menu comes back on the quiz tiles.
         PlayerPrefs.SetInt("AttemptsDrinks", 1);
-        Run("click Menu", "wait 2");
-        StartLevel("Drinks", 1);
+        Run("click Menu", "wait 2", "click Drinks", "wait 0.2", "click QuizLevel[0]/Open", "wait 0.2");
         Run("drag 360 400 360 900");
         Answer(false);
         Assert.True(Shown("LoseBg") && Shown("Attempts/Ad") && !Shown("Attempts/Count"));
@@ -143,8 +143,7 @@ public class QuizTests : GameTest
         Assert.False(SequinsController.I.canRotate);
 
         // Entering it again while it cools down still offers the video.
-        Run("click Menu", "wait 2");
-        OpenCategory("Drinks");
+        Run("click Menu", "wait 2", "click Drinks", "wait 0.2");
         Assert.Equal(Color.grey, Game.I.quizCategoriesGrid.transform.Find("Drinks").GetComponent<UI2DSprite>().color);
         Run("click QuizLevel[0]/Open", "wait 0.2");
         Assert.True(Shown("LoseBg") && Shown("Attempts/Ad") && Shown("Attempts/FreeIn"));
@@ -152,7 +151,7 @@ public class QuizTests : GameTest
         // The cooldown's end reopens the level.
         Run("click Menu", "wait 2");
         CooldownStartedAgo("Drinks", 120);
-        StartLevel("Drinks", 1);
+        Run("click Drinks", "wait 0.2", "click QuizLevel[0]/Open", "wait 0.2");
         Assert.True(Shown("LoseBg"));
         Run("set Quiz Quiz delay 100");
         Assert.False(Shown("LoseBg") || Shown("Attempts/FreeIn"));

@@ -57,8 +57,8 @@ public class SymmetryTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("lockitem_4"));
         Assert.Equal("Main", Host.ActiveScene);
         Assert.Equal(0, PlayerPrefs.GetInt("MenuState"));
-        Assert.True(Game.I.hardGrid.activeSelf);
-        Run("click Play", "wait 0.5");
+        Assert.True(Game.I.hardGrid.activeInHierarchy);
+        Assert.False(Game.I.mainMenuObjs[0].activeInHierarchy);
         Assert.False(Find("LockItemShop3").transform.Find("Shop").gameObject.activeSelf);
         Run("click LockItemShop3", "drag 360 300 360 1000");
         Assert.Contains(Segmenting.I.def.GetComponentsInChildren<Sequin>(), q => q.transform.rotation.z > 0.1f);
@@ -203,7 +203,8 @@ public class SymmetryTests : GameTest
         Run("wait 2");
         Assert.Equal("Main", Host.ActiveScene);
         Assert.Equal(0, PlayerPrefs.GetInt("MenuState"));
-        EnterSymmetry();
+        Assert.True(Game.I.hardGrid.activeInHierarchy);
+        Run("click LockItemShop3/Shop", "click ChoiceSymmetry", "wait 1.1");
         Assert.Equal(1, Symmetry.I.lvlContainer.transform.childCount);
         Assert.Null(Symmetry.I.trainingLevel);
         Assert.False(Symmetry.I.HintWasUsed);
