@@ -111,7 +111,9 @@ public class PictureManager : MonoBehaviour
         ClearMainTexture();
 
         currentPicture = 0;
-        // Resets to the first slide but does not reset the prev, next or save buttons.
+        prevButton.SetActive(false);
+        nextButton.SetActive(true);
+        saveButton.SetActive(false);
         currentPictureSet = results[index];
         SetCurrentSprite();
     }

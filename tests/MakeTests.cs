@@ -162,4 +162,17 @@ public class MakeTests : GameTest
         Run("click SaveDrawing");
         Assert.Same(Game.I.paintTexture, Side(1));
     }
+
+    [Fact]
+    public void ALessonAfterAnotherEndedStartsWithNextOnly()
+    {
+        OpenMake();
+        Run("click Painter", "wait 0.1", "click Lesson2", "click SlideNext", "click SlideNext", "click Lesson5");
+        var pm = PictureManager.Instance;
+        Assert.Equal("lesson5_0", pm.questionImage.mainTexture.name);
+        Assert.False(pm.prevButton.activeSelf || pm.saveButton.activeSelf);
+        Assert.True(pm.nextButton.activeSelf);
+        Run("click SlideNext", "click SlideNext", "click SlidePrev");
+        Assert.Equal("lesson5_1", pm.questionImage.mainTexture.name);
+    }
 }
