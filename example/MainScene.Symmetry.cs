@@ -2,12 +2,12 @@ using UnityEngine;
 using static Build;
 
 /// <summary>
-/// The way from Main into the symmetry levels: the choice lock item asks for a set of three
+/// The way from Main into the symmetry levels: the choice lock item asks for a set of five
 /// levels, and its choice dialog gets a button that loads "Symmetry".
 /// </summary>
 public static partial class MainScene
 {
-    public const int SymmetrySetLength = 3;
+    public const int SymmetrySetLength = 5;
 
     static partial void BuildSymmetryWay()
     {

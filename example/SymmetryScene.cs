@@ -10,7 +10,7 @@ using static Build;
 /// </summary>
 public partial class Player
 {
-    public const int SymmetryLevelCount = 4;
+    public const int SymmetryLevelCount = 6;
     const string LevelPath = "SymmetryPrefabs/Lvl (2х2) #";
 
     // The lines each level asks to flip, in UI pixels from the screen's centre (x, lowest y,
@@ -21,6 +21,8 @@ public partial class Player
         new[] { new[] { 0, -150, 150 } },
         new[] { new[] { -120, -90, 90 }, new[] { 120, -90, 90 } },
         new[] { new[] { -60, -150, 150 }, new[] { 60, -150, 150 } },
+        new[] { new[] { -150, -60, 60 }, new[] { 0, -150, 150 }, new[] { 150, -60, 60 } },
+        new[] { new[] { -90, -150, 30 }, new[] { 90, -30, 150 } },
     };
 
     static partial void RegisterSymmetryScene()

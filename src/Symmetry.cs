@@ -130,18 +130,20 @@ public class Symmetry : MonoBehaviour
         if (PlayerPrefs.HasKey("Training"))
         {
             // Random.Range with ints excludes its upper bound, so r runs from 1 to Count - 1 and
-            // the first entry, which holds 0, is never drawn.
+            // the first entry, which holds 0, is never drawn. The drawn entry leaves the pool, so
+            // no level comes twice in a set.
             int r = Random.Range(1, lvlIndexes.Count);
             currentLevel = lvlIndexes[r];
-            lvlIndexes.Remove(r);
+            lvlIndexes.RemoveAt(r);
         }
         else
         {
             // No "Training" key yet: the training prefab 0 is loaded and kept in trainingLevel,
-            // level 1 follows, and HintWasUsed starts true, so no hint is allowed on the first
+            // level 1 follows and leaves the pool, and HintWasUsed starts true, so no hint is allowed on the first
             // level.
             HintWasUsed = true;
             currentLevel = 1;
+            lvlIndexes.RemoveAt(1);
             trainingLevel = LoadLevelByIndex(0);
         }
 
@@ -321,7 +323,7 @@ public class Symmetry : MonoBehaviour
             // currentLevelObject.
             int r = Random.Range(1, lvlIndexes.Count);
             currentLevel = lvlIndexes[r];
-            lvlIndexes.Remove(r);
+            lvlIndexes.RemoveAt(r);
             Object.Destroy(currentLevelObject);
             LoadLevelByIndex(currentLevel);
             HintWasUsed = false;

@@ -30,6 +30,15 @@ public abstract class GameTest : IDisposable
 
     protected static GameObject Find(string path) { return Player.Find(path); }
 
+    protected static List<string> Printed(Action act)
+    {
+        var printed = new List<string>();
+        var was = Host.Print;
+        Host.Print = printed.Add;
+        try { act(); } finally { Host.Print = was; }
+        return printed;
+    }
+
     public void Dispose()
     {
         Host.Reset();

@@ -6,15 +6,6 @@ using Xunit;
 
 public class PartsTests : GameTest
 {
-    static List<string> Printed(Action act)
-    {
-        var printed = new List<string>();
-        var was = Host.Print;
-        Host.Print = printed.Add;
-        try { act(); } finally { Host.Print = was; }
-        return printed;
-    }
-
     static string Text(string name) { return Find(name).GetComponent<UILabel>().text; }
 
     [Fact] // job 23

@@ -6,9 +6,10 @@ using Xunit;
 
 public class SymmetryTests : GameTest
 {
-    void EnterSymmetry()
+    void EnterSymmetry(bool fromStart = true)
     {
-        Run("click Play", "wait 0.5", "click LockItemShop3/Shop", "click ChoiceSymmetry", "wait 1.1");
+        if (fromStart) Run("click Play", "wait 0.5");
+        Run("click LockItemShop3/Shop", "click ChoiceSymmetry", "wait 1.1");
         Assert.Equal("Symmetry", Host.ActiveScene);
     }
 
@@ -27,6 +28,8 @@ public class SymmetryTests : GameTest
                 Mathf.RoundToInt(line.Min(p => p.y)) - 30, Mathf.RoundToInt(line.Max(p => p.y)) + 30));
     }
 
+    void SolveAndGoOn() { Solve(); Run("wait 3", "click NextLevel", "wait 1.1"); }
+
     static string Text(string name) { return Find(name).GetComponent<UILabel>().text; }
 
     static bool Revealed() { return Current().points.All(p => p.GetComponent<UI2DSprite>().color.a == 1f); }
@@ -36,17 +39,16 @@ public class SymmetryTests : GameTest
     {
         EnterSymmetry();
         Assert.Equal(4, PlayerPrefs.GetInt("CurrentLockItem"));
-        Assert.Equal("level 1/3", Text("Level"));
+        Assert.Equal("level 1/5", Text("Level"));
         Solve();
         Run("wait 3");
         Assert.True(Find("WinDialog").activeSelf);
         Assert.False(SequinsController.I.enabled);
         Run("click NextLevel", "wait 1.1");
-        Assert.Equal("level 2/3", Text("Level"));
+        Assert.Equal("level 2/5", Text("Level"));
         Assert.False(Symmetry.I.winDialog.activeSelf);
         Assert.True(SequinsController.I.enabled);
-        Solve();
-        Run("wait 3", "click NextLevel", "wait 1.1");
+        for (int n = 2; n < 5; n++) SolveAndGoOn();
         Solve();
         Run("wait 3");
         Assert.True(Find("CongratsDialog").activeSelf);
@@ -68,11 +70,10 @@ public class SymmetryTests : GameTest
     public void HintsAreDirectWhileThreeAreLeftThenCostAVideo()
     {
         EnterSymmetry();
-        Run("click Hint");
+        Run("click Hint");                  // training: no hint
         Assert.Equal("5", Text("HintCount"));
         Assert.False(Revealed());
-        Solve();
-        Run("wait 3", "click NextLevel", "wait 0.1");
+        SolveAndGoOn();
 
         Run("click Hint");
         Assert.True(Revealed());
@@ -80,15 +81,20 @@ public class SymmetryTests : GameTest
         Symmetry.I.ShowHintWithAd();
         Run("click Hint");
         Assert.Equal("4", Text("HintCount"));
+        SolveAndGoOn();
+        Run("click Hint");
+        SolveAndGoOn();
+        Run("click Hint");
+        Assert.Equal("2", Text("HintCount"));
+        SolveAndGoOn();
 
-        Run("set Symmetry Symmetry HintNumber 2", "set Symmetry Symmetry HintWasUsed False");
-        foreach (var p in Current().points) p.GetComponent<UI2DSprite>().color = new Color(1, 1, 1, 0);
         Run("click Hint");
         Assert.True(Find("HintDialog").activeSelf);
         Assert.False(Revealed());
         Run("click HintClose");
         Assert.False(Symmetry.I.hintDialog.activeSelf);
-        Run("click Hint", "click HintYes");
+        Run("click Hint");
+        Assert.Contains("Ad: rewarded video shown", Printed(() => Run("click HintYes")));
         Assert.True(Revealed());
         Assert.Equal("1", Text("HintCount"));
         Assert.False(Symmetry.I.hintDialog.activeSelf);
@@ -98,6 +104,25 @@ public class SymmetryTests : GameTest
         Run("set Symmetry Symmetry HintNumber 0", "set Symmetry Symmetry HintWasUsed False", "click Hint");
         Assert.False(Symmetry.I.hintDialog.activeSelf);
         Assert.Equal("1", Text("HintCount"));
+    }
+
+    [Fact]
+    public void NoLevelComesTwiceInASet()
+    {
+        for (int set = 0; set < 4; set++)
+        {
+            EnterSymmetry(set == 0);        // the first set trains: level 1 follows the training level
+            var shown = new List<string> { Current().name };
+            for (int n = 1; n < MainScene.SymmetrySetLength; n++)
+            {
+                Symmetry.I.NextLevel();
+                Run("wait 0.1");
+                shown.Add(Current().name);
+            }
+            Assert.Equal(shown.Count, shown.Distinct().Count());
+            PlayerPrefs.SetInt("Training", 1);
+            Run("click Menu", "wait 2");
+        }
     }
 
     [Fact]
@@ -204,11 +229,11 @@ public class SymmetryTests : GameTest
         Assert.Equal("Main", Host.ActiveScene);
         Assert.Equal(0, PlayerPrefs.GetInt("MenuState"));
         Assert.True(Game.I.hardGrid.activeInHierarchy);
-        Run("click LockItemShop3/Shop", "click ChoiceSymmetry", "wait 1.1");
+        EnterSymmetry(false);
         Assert.Equal(1, Symmetry.I.lvlContainer.transform.childCount);
         Assert.Null(Symmetry.I.trainingLevel);
         Assert.False(Symmetry.I.HintWasUsed);
-        Assert.Equal("level 1/3", Text("Level"));
+        Assert.Equal("level 1/5", Text("Level"));
         Solve();
         Run("wait 3");
         Assert.True(Symmetry.I.winDialog.activeSelf);
