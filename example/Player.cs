@@ -56,7 +56,7 @@ public partial class Player
                 Frames(Host.FrameTime);
                 break;
             case "drag":
-                Drag(new Vector2(F(1), F(2)), new Vector2(F(3), F(4)));
+                Drag(new Vector2(F(1), F(2)), new Vector2(F(3), F(4)), words.Length > 5 ? F(5) : 20f);
                 break;
             case "type":
                 Find(words[1]).GetComponent<UIInput>().value = string.Join(" ", words.Skip(2));
@@ -127,12 +127,12 @@ public partial class Player
         return false;
     }
 
-    void Drag(Vector2 from, Vector2 to)
+    void Drag(Vector2 from, Vector2 to, float perFrame)
     {
         var data = new PointerEventData { position = from };
         foreach (var h in Handlers<IPointerDownHandler>()) h.OnPointerDown(data);
         Frames(Host.FrameTime);
-        int steps = Math.Max(1, (int)Math.Ceiling(Vector3.Distance(from, to) / 20f));
+        int steps = Math.Max(1, (int)Math.Ceiling(Vector3.Distance(from, to) / perFrame));
         for (int i = 1; i <= steps; i++)
         {
             Vector2 p = from + (to - from) * ((float)i / steps);

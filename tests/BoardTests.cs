@@ -51,6 +51,30 @@ public class BoardTests : GameTest
         Assert.True(Faces(def).Count(f => f == "0") < flipped.Length / 4);
     }
 
+    /// <summary>The screen points of the board's sequins that show their second face.</summary>
+    static Vector3[] FlippedAt(GameObject board)
+    {
+        var faces = Faces(board);
+        return Enumerable.Range(0, faces.Length).Where(i => faces[i] == "0")
+            .Select(i => SequinsController.I.cam.WorldToScreenPoint(board.transform.GetChild(i).position)).ToArray();
+    }
+
+    [Fact]
+    public void AFastSwipeFlipsItsWholePathAndAFastSwipeBackTurnsItBack()
+    {
+        var def = Segmenting.I.def;
+        var under = Enumerable.Range(0, def.transform.childCount)
+            .Select(i => SequinsController.I.cam.WorldToScreenPoint(def.transform.GetChild(i).position))
+            .Where(p => Mathf.Abs(p.x - 360) < 20 && p.y > 320 && p.y < 980).ToArray();
+        Run("drag 360 300 360 1000 120");
+        var flipped = FlippedAt(def);
+        Assert.All(under, p => Assert.Contains(p, flipped));
+        Assert.All(flipped, p => { Assert.InRange(p.x, 300, 420); Assert.InRange(p.y, 250, 1050); });
+
+        Run("drag 360 1000 360 300 120");
+        Assert.True(FlippedAt(def).Length < flipped.Length / 4);
+    }
+
     [Fact]
     public void DisabledControllerOrNoRotateFlipsNothing()
     {
