@@ -139,8 +139,8 @@ public class Symmetry : MonoBehaviour
         else
         {
             // No "Training" key yet: the training prefab 0 is loaded and kept in trainingLevel,
-            // level 1 follows and leaves the pool, and HintWasUsed starts true, so no hint is allowed on the first
-            // level.
+            // level 1 follows and leaves the pool, and HintWasUsed starts true, so no hint is
+            // allowed on the first level.
             HintWasUsed = true;
             currentLevel = 1;
             lvlIndexes.RemoveAt(1);
