@@ -30,6 +30,8 @@ public abstract class GameTest : IDisposable
 
     protected static GameObject Find(string path) { return Player.Find(path); }
 
+    protected static string Text(string name) { return Find(name).GetComponent<UILabel>().text; }
+
     protected static List<string> Printed(Action act)
     {
         var printed = new List<string>();

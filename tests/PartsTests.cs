@@ -6,8 +6,6 @@ using Xunit;
 
 public class PartsTests : GameTest
 {
-    static string Text(string name) { return Find(name).GetComponent<UILabel>().text; }
-
     [Fact] // job 23
     public void BestTimeKeepsTheLowestTimeAndShowsItAsMinutesAndSeconds()
     {

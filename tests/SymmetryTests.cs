@@ -30,8 +30,6 @@ public class SymmetryTests : GameTest
 
     void SolveAndGoOn() { Solve(); Run("wait 3", "click NextLevel", "wait 1.1"); }
 
-    static string Text(string name) { return Find(name).GetComponent<UILabel>().text; }
-
     static bool Revealed() { return Current().points.All(p => p.GetComponent<UI2DSprite>().color.a == 1f); }
 
     [Fact]
