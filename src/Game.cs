@@ -873,6 +873,7 @@ public class Game : MonoBehaviour
         //Encode to a JPG
         byte[] imageBytes = screenImage.EncodeToJPG(100);
         System.IO.File.WriteAllBytes(path, imageBytes);
+        Destroy(screenImage);
         created = true;
     }
 
@@ -886,9 +887,9 @@ public class Game : MonoBehaviour
         photo.Apply();
         photoTexture.GetComponent<UITexture>().mainTexture = photo;
         photoTexture.SetActive(true);
-        // Hides the live feed so the frozen frame stays visible; photocamTexture is not
-        // null-checked here, unlike elsewhere.
-        photocamTexture.SetActive(false);
+        // Hides the live feed so the frozen frame stays visible.
+        if (photocamTexture != null)
+            photocamTexture.SetActive(false);
         foreach (var obj in photoMenuObjs)
         {
             obj.SetActive(true);

@@ -226,10 +226,11 @@ public class RewardedVideoController : MonoBehaviour {
 	}
 
 	public void SetLockItem(LockItem item){
-		// When the current item is global, this call only clears it and the new item is not set; a
-		// second call sets it.
+		// A global current item is cleared first (its video handler removed), then the new item is
+		// set.
 		if(currentLockItem != null && currentLockItem.useGlobalLock){
 			ClearLockItem();
+			SetLockItem(item);
 		}else{
 			currentLockItem = item;
 			if(currentLockItem.typeLock == TypeOfLock.Simple){
@@ -373,11 +374,12 @@ public class RewardedVideoController : MonoBehaviour {
 	}
 	
 	public void CloseShopLockDialog(){
-		// Clears currentLockItem first, so the choice dialog check below never sees an item.
-		ClearLockItem();
 		shopLockDialogUI.SetActive(false);
+		// An item with a choice goes back to its choice dialog and stays current until that closes.
 		if(currentLockItem != null && currentLockItem.useChoice){
 			shopChoiceLockDialogUI.SetActive(true);
+		}else{
+			ClearLockItem();
 		}
 	}
 	

@@ -62,7 +62,7 @@ public class Segmenting : MonoBehaviour
 
     void Start()
     {
-        eventBg.transform.position = cam.ScreenToWorldPoint(new Vector3(0.5f, 0.5f, 1.2f));
+        eventBg.transform.position = cam.ScreenToWorldPoint(new Vector3(cam.pixelWidth * 0.5f, cam.pixelHeight * 0.5f, 1.2f));
         foreach (var item in SequinsController.I.objs)
         {
             // Adds a small random amount to the raw quaternion y and doesn't renormalize, so each
@@ -211,9 +211,11 @@ public class Segmenting : MonoBehaviour
                 mat3.mainTextureScale = new Vector2(cols, rows);
                 mat4.mainTextureScale = new Vector2(cols, rows);
 
-                // Only objs is cleared here, so the side and shadow lists keep growing on every
-                // switch to mini.
                 SequinsController.I.objs.Clear();
+                SequinsController.I.DownSideSequins.Clear();
+                SequinsController.I.UpSideSequins.Clear();
+                SequinsController.I.DownSideSequinsShadows.Clear();
+                SequinsController.I.UpSideSequinsShadows.Clear();
 
                 for (int i = 0; i < mini.transform.childCount; i++)
                 {
@@ -302,6 +304,10 @@ public class Segmenting : MonoBehaviour
                     mat4.mainTextureScale = new Vector2(cols, rows);
 
                     SequinsController.I.objs.Clear();
+                    SequinsController.I.DownSideSequins.Clear();
+                    SequinsController.I.UpSideSequins.Clear();
+                    SequinsController.I.DownSideSequinsShadows.Clear();
+                    SequinsController.I.UpSideSequinsShadows.Clear();
 
                     for (int i = 0; i < mini.transform.childCount; i++)
                     {

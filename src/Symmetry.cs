@@ -396,7 +396,9 @@ public class Symmetry : MonoBehaviour
     {
         if(HintNumber > 0 && HintNumber < 3 && !HintWasUsed)
         {     
-            // GiveHints removes itself from the event, so each ad request grants one hint.
+            // Subscribed once however often the ad is asked for; GiveHints removes itself from the
+            // event, so each shown video grants one hint.
+            AdMob.OnRewardedVideoShown -= GiveHints;
             AdMob.OnRewardedVideoShown += GiveHints;
             RewardedVideoController.Instance.ShowVideoBanner();        
         }
@@ -422,5 +424,11 @@ public class Symmetry : MonoBehaviour
     public void CloseHintDialog()
     {
         hintDialog.SetActive(false);
+    }
+
+    void OnDestroy()
+    {
+        // A video asked for but never shown leaves GiveHints on the static event.
+        AdMob.OnRewardedVideoShown -= GiveHints;
     }
 }

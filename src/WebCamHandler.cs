@@ -4,6 +4,7 @@
  * OnDisable then resume and stop that feed, and SwitchModeCamera toggles between the first two
  * devices.
  */
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -56,16 +57,17 @@ public class WebCamHandler : MonoBehaviour
     }
 
 	// Initialize the object.
-	void Start ()
+	IEnumerator Start ()
     {
-        Application.RequestUserAuthorization(UserAuthorization.WebCam);
+        // Waits for the player's answer to the permission prompt; the feed is built only if it
+        // was granted.
+        yield return Application.RequestUserAuthorization(UserAuthorization.WebCam);
         
-        // The feed is built only if permission is already held when this check runs.
         if (Application.HasUserAuthorization(UserAuthorization.WebCam))
         {
             if (disableOnStart)
             {
-                return;
+                yield break;
             }
 
                 devices = WebCamTexture.devices;
@@ -89,9 +91,10 @@ public class WebCamHandler : MonoBehaviour
 
     public void SwitchModeCamera()
     {
-        // With a single camera nothing switches. Index 1 is treated as the front camera and
-        // mirrored horizontally; index 0 is shown unflipped.
-        if (devices.Length > 1)
+        // With no feed (disableOnStart or no permission at Start) or a single camera nothing
+        // switches. Index 1 is treated as the front camera and mirrored horizontally; index 0 is
+        // shown unflipped.
+        if (devices != null && devices.Length > 1)
         {
 
             // Stopped before its device name changes, then played again afterwards.

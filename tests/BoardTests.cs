@@ -27,6 +27,13 @@ public class BoardTests : GameTest
         Assert.Equal(Enumerable.Range(0, seg.mini.transform.childCount).Select(i => seg.mini.transform.GetChild(i).gameObject), sc.objs);
         Assert.True(seg.mini.activeSelf);
         Assert.False(seg.def.activeSelf);
+        Assert.Equal(sc.objs.Count, sc.UpSideSequins.Count);
+        Assert.Equal(sc.objs.Count, sc.DownSideSequinsShadows.Count);
+
+        // Set in the inspector, Update applies the pattern the same way.
+        Run("set 3D Segmenting pattern def", "set 3D Segmenting pattern mini");
+        Assert.Equal(sc.objs.Count, sc.UpSideSequins.Count);
+        Assert.Equal(sc.objs.Count, sc.DownSideSequinsShadows.Count);
     }
 
     [Fact]

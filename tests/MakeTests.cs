@@ -97,6 +97,14 @@ public class MakeTests : GameTest
         Assert.NotSame(photo, Side(0));
         Assert.True(Find("Menu").activeSelf);
         Assert.False(Game.I.photocamTexture.activeSelf);
+
+        // With no camera texture set, a capture still ends and the next one is taken.
+        Game.I.photocamTexture = null;
+        Run("click Menu", "wait 0.2", "click Photo", "wait 0.1", "click Capture", "wait 0.1");
+        var shown = Game.I.photoTexture.GetComponent<UITexture>();
+        var first = shown.mainTexture;
+        Run("click SwitchCamera", "click Capture", "wait 0.1");
+        Assert.NotSame(first, shown.mainTexture);
     }
 
     [Fact]

@@ -101,6 +101,21 @@ public class MenuTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt("lockitem_4"));
         Assert.True(Find("ShopLockDialog").activeSelf);
         Assert.Equal(250, PlayerPrefs.GetInt("shopcurrency"));
+
+        // Closed, the shop dialog goes back to the choice, which still buys this item.
+        Run("click ShopClose");
+        Assert.True(Find("ChoiceLockDialog").activeSelf);
+        Run("click ChoiceBuy", "click ShopYes");
+        Assert.Equal(new[] { "Sound: deny", "Sound: deny" }, printed);
+    }
+
+    [Fact]
+    public void ALockTappedAfterAGlobalOneIsTheOneBought()
+    {
+        Run("set LockItemSimple1 LockItem useGlobalLock true", "click LockItemSimple1/Lock", "click SimpleClose");
+        Run("click LockItemShop2/Shop", "click ShopYes");
+        Assert.Equal(1, PlayerPrefs.GetInt("lockitem_3"));
+        Assert.Equal(1500 - 1250, PlayerPrefs.GetInt("shopcurrency"));
     }
 
     [Fact]

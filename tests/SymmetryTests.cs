@@ -91,7 +91,9 @@ public class SymmetryTests : GameTest
         Assert.False(Revealed());
         Run("click HintClose");
         Assert.False(Symmetry.I.hintDialog.activeSelf);
-        Run("click Hint");
+        // Asked for twice with no video to show, the hint is still given once by the next video.
+        Run("set AdMob AdMob useRewardBasedVideo false", "click Hint", "click HintYes", "click HintYes");
+        Run("set AdMob AdMob useRewardBasedVideo true", "click Hint");
         Assert.Contains("Ad: rewarded video shown", Printed(() => Run("click HintYes")));
         Assert.True(Revealed());
         Assert.Equal("1", Text("HintCount"));
