@@ -185,6 +185,24 @@ public class RewardTests : GameTest
     }
 
     [Fact]
+    public void TheFastTimeWaitsForTheServersDateAndItsSecondsFitALong()
+    {
+        using (WebServer.Start())
+        {
+            DateTime now = DateTime.Now;
+            DateTime? called = null;
+            InternetTime.GetInternetTimeFast(t => called = t);
+            // The Date header counts whole seconds; the device clock does not.
+            foreach (var t in new[] { InternetTime.GetInternetTimeFast(), called.Value })
+            {
+                Assert.Equal(0, t.Ticks % TimeSpan.TicksPerSecond);
+                Assert.InRange(t, now.AddSeconds(-2), now.AddSeconds(2));
+            }
+        }
+        Assert.Equal(63902822400L, InternetTime.DateTimeToSeconds(new DateTime(2026, 1, 1)));
+    }
+
+    [Fact]
     public void WithoutTheServerTheOfflineDialogShows()
     {
         WebServer.Start().Dispose();

@@ -16,11 +16,15 @@ namespace Pet
 
         public void InitItem(int dayIndex, List<Sprite> icon, bool isClaimed, bool isActive, string rewardValue = "-1")
         {
-            // "-1" is the sentinel for no value and hides the label rather than blanking it.
+            // "-1" is the sentinel for no value and hides the label rather than blanking it; a real
+            // value shows it again.
             if (rewardValue == "-1")
                 rewardValueLabel.gameObject.SetActive(false);
             else
+            {
+                rewardValueLabel.gameObject.SetActive(true);
                 rewardValueLabel.text = rewardValue;
+            }
 
             // Index 0 is the active icon and index 1 the inactive one; with a single sprite,
             // inactive cells keep their current icon.

@@ -44,29 +44,33 @@ namespace Pet
                 // local time, so callers get a local DateTime.
                 dt = DateTime.ParseExact(www.GetResponseHeader("date"), "ddd, dd MMM yyyy HH:mm:ss 'GMT'", CultureInfo.InvariantCulture.DateTimeFormat, DateTimeStyles.AssumeUniversal);
             }
+            www.Dispose();
 
             if (callback != null)
                 callback(dt);
         }
 
         /// <summary>
-        /// Reads the time from the web server's date header without waiting for the request.
+        /// Reads the time from the web server's date header, blocking until the request is answered.
         /// </summary>
         public static DateTime GetInternetTimeFast()
         {
-            // The request is never sent here, so the header is read before any response exists.
             try
             {
-                var www = new UnityWebRequest("http://www.google.com");
-                www.downloadHandler = new DownloadHandlerBuffer();
-                if (www.isError)
+                using (var www = new UnityWebRequest("http://www.google.com"))
                 {
-                    Debug.Log(www.error);
-                }
-                else
-                {
-                    Debug.Log(1);
-                    return DateTime.ParseExact(www.GetResponseHeader("date"), "ddd, dd MMM yyyy HH:mm:ss 'GMT'", CultureInfo.InvariantCulture.DateTimeFormat, DateTimeStyles.AssumeUniversal);
+                    www.downloadHandler = new DownloadHandlerBuffer();
+                    AsyncOperation request = www.Send();
+                    while (!request.isDone) { }
+                    if (www.isError)
+                    {
+                        Debug.Log(www.error);
+                    }
+                    else
+                    {
+                        Debug.Log(1);
+                        return DateTime.ParseExact(www.GetResponseHeader("date"), "ddd, dd MMM yyyy HH:mm:ss 'GMT'", CultureInfo.InvariantCulture.DateTimeFormat, DateTimeStyles.AssumeUniversal);
+                    }
                 }
             }
             catch (Exception ex)
@@ -86,9 +90,9 @@ namespace Pet
             {
                 string url = "http://www.google.com";
                 WWWForm form = new WWWForm();
-                // WWW starts asynchronously and is checked at once, so the header may not be there
-                // yet and the lookup can throw into the catch.
+                // WWW starts asynchronously; it is waited for before its error and header are read.
                 WWW www = new WWW(url, form);
+                while (!www.isDone) { }
                 if (www.error != null)
                 {
                     print(www.error);
@@ -98,6 +102,7 @@ namespace Pet
                     print(www.text);
                     t = DateTime.ParseExact(www.responseHeaders["date"], "ddd, dd MMM yyyy HH:mm:ss 'GMT'", CultureInfo.InvariantCulture.DateTimeFormat, DateTimeStyles.AssumeUniversal);
                 }
+                www.Dispose();
 
                 // The callback is skipped when parsing throws, so callers may never hear back.
                 if (callback != null)
@@ -109,12 +114,11 @@ namespace Pet
             }
         }
 
-        public static int DateTimeToSeconds(DateTime dateTime)
+        public static long DateTimeToSeconds(DateTime dateTime)
         {
-            // Seconds since year 1 are far beyond int range, so the cast does not hold the real
-            // count for present-day dates.
+            // Seconds since year 1 are far beyond int range, so they are counted in a long.
             TimeSpan t = dateTime.Subtract(DateTime.MinValue);
-            return (int)t.TotalSeconds;
+            return (long)t.TotalSeconds;
         }
 
         public static bool CheckInternetConnection()

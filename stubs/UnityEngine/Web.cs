@@ -70,6 +70,8 @@ namespace UnityEngine
                 return body ?? "";
             }
         }
+
+        public void Dispose() { if (task.IsCompletedSuccessfully) task.Result.Dispose(); }
     }
 }
 
