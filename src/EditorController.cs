@@ -157,7 +157,7 @@ public class EditorController : MonoBehaviour {
             lastLevel.GetComponent<SymmetryLevel>().DisableLevel();
         }       
 
-        lastLevel = Instantiate<GameObject>(levelPrefab,parent);
+        lastLevel = Instantiate(levelPrefab,parent);
         lastLevel.name = levelPrefab.name + " #" + ++createdCounter;
         
         SymmetryLevel sym = lastLevel.GetComponent<SymmetryLevel>();
@@ -195,7 +195,7 @@ public class EditorController : MonoBehaviour {
 
     void CreateQuizLevel()
     {
-        lastLevel = Instantiate<GameObject>(levelPrefab, parent);
+        lastLevel = Instantiate(levelPrefab, parent);
         lastLevel.name = levelPrefab.name + " #" + number;
 
         QuizLevelItem quiz = lastLevel.GetComponent<QuizLevelItem>();

@@ -430,7 +430,7 @@ public class Game : MonoBehaviour
                         foreach (var obj in SequinsController.I.objs)
                         {
                             // Convert angle to world point and rotate item
-                            RectTransformUtility.ScreenPointToWorldPointInRectangle(SequinsController.I.main, new Vector2((float)(SequinsController.I.cam.pixelWidth / 2), lerpAngle), SequinsController.I.cam, out SequinsController.I.mainPos);
+                            RectTransformUtility.ScreenPointToWorldPointInRectangle(SequinsController.I.main, new Vector2(SequinsController.I.cam.pixelWidth / 2, lerpAngle), SequinsController.I.cam, out SequinsController.I.mainPos);
                             Quaternion head = Quaternion.LookRotation(new Vector3(obj.transform.position.x, SequinsController.I.mainPos.y, obj.transform.position.z - 0.2f) - obj.transform.position, Vector3.up);
                             // Only y and z are kept, with y randomized by ±0.2 and w = 0, which
                             // gives each sequin a slightly different tilt; the result is not
@@ -585,7 +585,7 @@ public class Game : MonoBehaviour
         // before the first touch.
         foreach (var obj in SequinsController.I.objs)
         {
-            RectTransformUtility.ScreenPointToWorldPointInRectangle(SequinsController.I.main, new Vector2((float)(SequinsController.I.cam.pixelWidth / 2), -10), SequinsController.I.cam, out SequinsController.I.mainPos);
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(SequinsController.I.main, new Vector2(SequinsController.I.cam.pixelWidth / 2, -10), SequinsController.I.cam, out SequinsController.I.mainPos);
             Quaternion head = Quaternion.LookRotation(new Vector3(obj.transform.position.x, SequinsController.I.mainPos.y, obj.transform.position.z - 0.2f) - obj.transform.position, Vector3.up);
             head = new Quaternion(0, 1 + Random.Range(-0.2f, 0.2f), head.z, 0);
             obj.transform.rotation = head;
@@ -613,7 +613,7 @@ public class Game : MonoBehaviour
             {
                 // Aims at the screen centre, and the -0.4 z offset gives a steeper tilt than the
                 // -0.2 used elsewhere.
-                RectTransformUtility.ScreenPointToWorldPointInRectangle(SequinsController.I.main, new Vector2((float)(SequinsController.I.cam.pixelWidth / 2), (float)(SequinsController.I.cam.pixelHeight / 2)), SequinsController.I.cam, out SequinsController.I.mainPos);
+                RectTransformUtility.ScreenPointToWorldPointInRectangle(SequinsController.I.main, new Vector2(SequinsController.I.cam.pixelWidth / 2, SequinsController.I.cam.pixelHeight / 2), SequinsController.I.cam, out SequinsController.I.mainPos);
                 Quaternion head = Quaternion.LookRotation(new Vector3(obj.transform.position.x, SequinsController.I.mainPos.y, obj.transform.position.z - 0.4f) - obj.transform.position, Vector3.up);
                 head = new Quaternion(0, 1 + Random.Range(-0.2f, 0.2f), head.z, 0);
                 obj.transform.rotation = head;
@@ -673,7 +673,7 @@ public class Game : MonoBehaviour
         Segmenting.I.SetTexture(null, 0, colors[2]);
         foreach (var obj in SequinsController.I.objs)
         {
-            RectTransformUtility.ScreenPointToWorldPointInRectangle(SequinsController.I.main, new Vector2((float)(SequinsController.I.cam.pixelWidth / 2), -100), SequinsController.I.cam, out SequinsController.I.mainPos);
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(SequinsController.I.main, new Vector2(SequinsController.I.cam.pixelWidth / 2, -100), SequinsController.I.cam, out SequinsController.I.mainPos);
             Quaternion head = Quaternion.LookRotation(new Vector3(obj.transform.position.x, SequinsController.I.mainPos.y, obj.transform.position.z - 0.2f) - obj.transform.position, Vector3.up);
             // w = 0 and y = 1 with no random term; the jitter is added in the second loop below.
             head = new Quaternion(0, 1, head.z, 0);
@@ -819,7 +819,7 @@ public class Game : MonoBehaviour
                 ((currentTextures[1] != null) ? currentTextures[1].name : "-1") + "," + first + "," + second);
         foreach (var obj in SequinsController.I.objs)
         {
-            RectTransformUtility.ScreenPointToWorldPointInRectangle(SequinsController.I.main, new Vector2((float)(SequinsController.I.cam.pixelWidth / 2), (float)(SequinsController.I.cam.pixelHeight / 2)), SequinsController.I.cam, out SequinsController.I.mainPos);
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(SequinsController.I.main, new Vector2(SequinsController.I.cam.pixelWidth / 2, SequinsController.I.cam.pixelHeight / 2), SequinsController.I.cam, out SequinsController.I.mainPos);
             Quaternion head = Quaternion.LookRotation(new Vector3(obj.transform.position.x, SequinsController.I.mainPos.y, obj.transform.position.z - 0.2f) - obj.transform.position, Vector3.up);
             head = new Quaternion(0, 1 + Random.Range(-0.3f, 0.3f), head.z, 0);
             obj.transform.rotation = head;

@@ -49,7 +49,7 @@ public class RouletteManager : MonoBehaviour
             
             if(useRandomValues) {
                 // Integer division means three items get 33 each, for a total of 99.
-                item.chance = (int) (100/ items.Length);
+                item.chance = 100 / items.Length;
                 item.SetRandomQuantuty();
             }
             

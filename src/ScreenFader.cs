@@ -35,26 +35,26 @@ public class ScreenFader : MonoBehaviour
             if (direction == ScreenFaderPlayDirection.FadeInOut)
             {
                 tweenAlphaScript.animationCurve = pingPongCurve;
-                tweenAlphaScript.from = (float)0;
-                tweenAlphaScript.to = (float)1;
+                tweenAlphaScript.from = 0;
+                tweenAlphaScript.to = 1;
             }
             else if (direction == ScreenFaderPlayDirection.FadeOutIn)
             {
                 tweenAlphaScript.animationCurve = pingPongCurve;
-                tweenAlphaScript.from = (float)1;
-                tweenAlphaScript.to = (float)0;
+                tweenAlphaScript.from = 1;
+                tweenAlphaScript.to = 0;
             }
             else if (direction == ScreenFaderPlayDirection.FadeIn)
             {
                 tweenAlphaScript.animationCurve = defaultCurve;
-                tweenAlphaScript.from = (float)0;
-                tweenAlphaScript.to = (float)1;
+                tweenAlphaScript.from = 0;
+                tweenAlphaScript.to = 1;
             }
             else if (direction == ScreenFaderPlayDirection.FadeOut)
             {
                 tweenAlphaScript.animationCurve = defaultCurve;
-                tweenAlphaScript.from = (float)1;
-                tweenAlphaScript.to = (float)0;
+                tweenAlphaScript.from = 1;
+                tweenAlphaScript.to = 0;
             }
 
 

@@ -71,10 +71,10 @@ public class SoundPlayer: MonoBehaviour
 
 	public void PlaySound(AudioClip clip)
 	{
-		// The bool cast uses Unity's null check, so destroyed clips are treated as missing.
-		if((bool)clip)
+		// The test uses Unity's null check, so destroyed clips are treated as missing.
+		if(clip)
 		{
-			if((sounds.ContainsKey(clip.name)))
+			if(sounds.ContainsKey(clip.name))
 			{
 				CreateOneShotObject(clip, clip.name);
 			}
@@ -102,9 +102,9 @@ public class SoundPlayer: MonoBehaviour
 
 	public void PlayLoopSound(AudioClip clip, float delay = 0, string postfix = "")
 	{
-		if((bool)clip)
+		if(clip)
 		{
-		if((sounds.ContainsKey(clip.name)))
+		if(sounds.ContainsKey(clip.name))
 		{
 			
 				if(delay == 0)

@@ -18,16 +18,16 @@ public class Symmetry : MonoBehaviour
     /// </summary>
     public static Symmetry I;
     public List<GameObject> lvl;
-    [SpaceAttribute(10)]
+    [Space(10)]
     public int currentLevel;
     public int levelNumber;
     public bool HintWasUsed;
 
-    [SpaceAttribute(10)]
+    [Space(10)]
     public List<Transform> points;
 
-    [SpaceAttribute(10)]
-    [HeaderAttribute("UI")]
+    [Space(10)]
+    [Header("UI")]
     public GameObject winDialog;
     public GameObject congratsDialog;
     public TweenAlpha bgTween;
@@ -37,8 +37,8 @@ public class Symmetry : MonoBehaviour
     public UILabel hintLabel;
     public GameObject trainingLevel;
 
-    [SpaceAttribute(20)]
-    [HeaderAttribute("Debug")]
+    [Space(20)]
+    [Header("Debug")]
     public GameObject sphere;
     public GameObject pivot;
     public float z;
@@ -49,13 +49,13 @@ public class Symmetry : MonoBehaviour
     public UILabel debugLable1;
 
 
-    [SpaceAttribute(20)]
+    [Space(20)]
     public UI2DSprite sprite;
     public UIWidget widget;
     public Color side1Color;
     public Color side2Color;
 
-    [HeaderAttribute("Cameras")]
+    [Header("Cameras")]
     public Camera mainCam;
     public GameObject UICam;
 
@@ -82,9 +82,9 @@ public class Symmetry : MonoBehaviour
     public int HintNumber = 5;
 
 
-    [SpaceAttribute(10)]
+    [Space(10)]
     public List<GameObject> sequinsRotate = new List<GameObject>();
-    [SpaceAttribute(10)]
+    [Space(10)]
     public List<GameObject> sequinsNoRotate = new List<GameObject>();
 
     /// <summary>

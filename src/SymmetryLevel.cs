@@ -9,10 +9,10 @@ using System.Collections.Generic;
 public class SymmetryLevel : MonoBehaviour
 {
     public List<Transform> points;
-    [SpaceAttribute(20)]
+    [Space(20)]
     public UI2DSprite mainSprite;
 
-    [SpaceAttribute(20)]
+    [Space(20)]
     public UI2DSprite flipSprite;
     public UIWidget mainWidget;
     public UIWidget flipWidget;
