@@ -175,15 +175,14 @@ public class Segmenting : MonoBehaviour
                 SequinsController.I.UpSideSequinsShadows.Clear();
 
                 for (int i = 0; i< def.transform.childCount;i++) {
-                    GameObject gg;
-                    gg = def.transform.GetChild(i).gameObject;
-                    SequinsController.I.objs.Add(gg);
+                    GameObject sequin = def.transform.GetChild(i).gameObject;
+                    SequinsController.I.objs.Add(sequin);
 
                     // Prefab child order: 0 down side, 1 up side, 2 down shadow, 3 up shadow.
-                    SequinsController.I.UpSideSequins.Add(gg.transform.GetChild(1).gameObject);
-                    SequinsController.I.DownSideSequins.Add(gg.transform.GetChild(0).gameObject);
-                    SequinsController.I.UpSideSequinsShadows.Add(gg.transform.GetChild(3).gameObject);
-                    SequinsController.I.DownSideSequinsShadows.Add(gg.transform.GetChild(2).gameObject);
+                    SequinsController.I.UpSideSequins.Add(sequin.transform.GetChild(1).gameObject);
+                    SequinsController.I.DownSideSequins.Add(sequin.transform.GetChild(0).gameObject);
+                    SequinsController.I.UpSideSequinsShadows.Add(sequin.transform.GetChild(3).gameObject);
+                    SequinsController.I.DownSideSequinsShadows.Add(sequin.transform.GetChild(2).gameObject);
                 }
 
 
@@ -219,14 +218,13 @@ public class Segmenting : MonoBehaviour
 
                 for (int i = 0; i < mini.transform.childCount; i++)
                 {
-                    GameObject gg;
-                    gg = mini.transform.GetChild(i).gameObject;
-                    SequinsController.I.objs.Add(gg);
+                    GameObject sequin = mini.transform.GetChild(i).gameObject;
+                    SequinsController.I.objs.Add(sequin);
 
-                    SequinsController.I.UpSideSequins.Add(gg.transform.GetChild(1).gameObject);
-                    SequinsController.I.DownSideSequins.Add(gg.transform.GetChild(0).gameObject);
-                    SequinsController.I.UpSideSequinsShadows.Add(gg.transform.GetChild(3).gameObject);
-                    SequinsController.I.DownSideSequinsShadows.Add(gg.transform.GetChild(2).gameObject);
+                    SequinsController.I.UpSideSequins.Add(sequin.transform.GetChild(1).gameObject);
+                    SequinsController.I.DownSideSequins.Add(sequin.transform.GetChild(0).gameObject);
+                    SequinsController.I.UpSideSequinsShadows.Add(sequin.transform.GetChild(3).gameObject);
+                    SequinsController.I.DownSideSequinsShadows.Add(sequin.transform.GetChild(2).gameObject);
                 }
 
                 SequinsController.I.RotateAllDown();
@@ -270,14 +268,13 @@ public class Segmenting : MonoBehaviour
 
                     for (int i = 0; i < def.transform.childCount; i++)
                     {
-                        GameObject gg;
-                        gg = def.transform.GetChild(i).gameObject;
-                        SequinsController.I.objs.Add(gg);
+                        GameObject sequin = def.transform.GetChild(i).gameObject;
+                        SequinsController.I.objs.Add(sequin);
 
-                        SequinsController.I.UpSideSequins.Add(gg.transform.GetChild(1).gameObject);
-                        SequinsController.I.DownSideSequins.Add(gg.transform.GetChild(0).gameObject);
-                        SequinsController.I.UpSideSequinsShadows.Add(gg.transform.GetChild(3).gameObject);
-                        SequinsController.I.DownSideSequinsShadows.Add(gg.transform.GetChild(2).gameObject);
+                        SequinsController.I.UpSideSequins.Add(sequin.transform.GetChild(1).gameObject);
+                        SequinsController.I.DownSideSequins.Add(sequin.transform.GetChild(0).gameObject);
+                        SequinsController.I.UpSideSequinsShadows.Add(sequin.transform.GetChild(3).gameObject);
+                        SequinsController.I.DownSideSequinsShadows.Add(sequin.transform.GetChild(2).gameObject);
                     }
 
                     SequinsController.I.RotateAllDown();
@@ -311,14 +308,13 @@ public class Segmenting : MonoBehaviour
 
                     for (int i = 0; i < mini.transform.childCount; i++)
                     {
-                        GameObject gg;
-                        gg = mini.transform.GetChild(i).gameObject;
-                        SequinsController.I.objs.Add(gg);
+                        GameObject sequin = mini.transform.GetChild(i).gameObject;
+                        SequinsController.I.objs.Add(sequin);
 
-                        SequinsController.I.UpSideSequins.Add(gg.transform.GetChild(1).gameObject);
-                        SequinsController.I.DownSideSequins.Add(gg.transform.GetChild(0).gameObject);
-                        SequinsController.I.UpSideSequinsShadows.Add(gg.transform.GetChild(3).gameObject);
-                        SequinsController.I.DownSideSequinsShadows.Add(gg.transform.GetChild(2).gameObject);
+                        SequinsController.I.UpSideSequins.Add(sequin.transform.GetChild(1).gameObject);
+                        SequinsController.I.DownSideSequins.Add(sequin.transform.GetChild(0).gameObject);
+                        SequinsController.I.UpSideSequinsShadows.Add(sequin.transform.GetChild(3).gameObject);
+                        SequinsController.I.DownSideSequinsShadows.Add(sequin.transform.GetChild(2).gameObject);
                     }
 
                     SequinsController.I.RotateAllDown();
@@ -354,11 +350,9 @@ public class Segmenting : MonoBehaviour
         float half = scale / 2f;
 
         float fourth = half / 2f;
-        float three4Fourths = scale - fourth;
         float eighth = fourth / 2f;
-        float oneAndThreeEighths = fourth + eighth;
         // eighth/2 = scale/16. With scale 0.34 the second layer starts 0.17+0.02125 higher.
-        float oneAndFourteenVigintAndTo128th = eighth / 2f;
+        float sixteenth = eighth / 2f;
         mat1.mainTextureScale = new Vector2(cols, rows);
         mat2.mainTextureScale = new Vector2(cols, rows);
         mat3.mainTextureScale = new Vector2(cols, rows);
@@ -366,7 +360,7 @@ public class Segmenting : MonoBehaviour
 
         for (int j = 0; j < rows; ++j)
         {
-            for (int i = 0, ri = cols - 1; i < cols; ++i, --ri)
+            for (int i = 0; i < cols; ++i)
             {
                 GameObject instance = Instantiate(prefab);
 
@@ -433,12 +427,12 @@ public class Segmenting : MonoBehaviour
         {
             // The second layer is shifted half a sequin right and scale/2+scale/16 up, so its
             // sequins cover the gaps between the first layer's.
-            if (j == 0) vec.y += half + oneAndFourteenVigintAndTo128th;
+            if (j == 0) vec.y += half + sixteenth;
             else vec.y += scale;
 
             vec.x = _x + half;
 
-            for (int i = 0, ri = cols - 1; i < cols; ++i, --ri)
+            for (int i = 0; i < cols; ++i)
             {
                 GameObject instance = Instantiate(prefab);
 
@@ -531,10 +525,8 @@ public class Segmenting : MonoBehaviour
         float half = scale / 2f;
 
         float fourth = half / 2f;
-        float three4Fourths = scale - fourth;
         float eighth = fourth / 2f;
-        float oneAndThreeEighths = fourth + eighth;
-        float oneAndFourteenVigintAndTo128th = eighth / 2f;
+        float sixteenth = eighth / 2f;
         mat1.mainTextureScale = new Vector2(cols, rows);
         mat2.mainTextureScale = new Vector2(cols, rows);
         mat3.mainTextureScale = new Vector2(cols, rows);
@@ -542,7 +534,7 @@ public class Segmenting : MonoBehaviour
 
         for (int j = 0; j < rows; ++j)
         {
-            for (int i = 0, ri = cols - 1; i < cols; ++i, --ri)
+            for (int i = 0; i < cols; ++i)
             {
                 GameObject instance = Instantiate(prefab);
 
@@ -595,12 +587,12 @@ public class Segmenting : MonoBehaviour
 
         for (int j = 0; j < rows; ++j)
         {
-            if (j == 0) vec.y += half + oneAndFourteenVigintAndTo128th;
+            if (j == 0) vec.y += half + sixteenth;
             else vec.y += scale;
 
             vec.x = _x + half;
 
-            for (int i = 0, ri = cols - 1; i < cols; ++i, --ri)
+            for (int i = 0; i < cols; ++i)
             {
                 GameObject instance = Instantiate(prefab);
 
