@@ -42,7 +42,7 @@ public class Symmetry : MonoBehaviour
     public GameObject sphere;
     public GameObject pivot;
     public float z;
-    private int num;
+    private int pointIndex;
     public bool play;
     public int fallibility;
     public UILabel debugLable;
@@ -200,22 +200,22 @@ public class Symmetry : MonoBehaviour
     }
 
     /// <summary>
-    /// Debug helper that moves the sphere onto points[num], steps num through the level's child
-    /// count with wrap-around, and re-invokes itself every second.
+    /// Debug helper that moves the sphere onto points[pointIndex], steps pointIndex through the
+    /// level's child count with wrap-around, and re-invokes itself every second.
     /// </summary>
     private void UpdateSpherePosition()
     {
-        Debug.Log("num: " + num);
-        Vector3 pointPos = mainCam.ScreenToWorldPoint(UICam.GetComponent<Camera>().WorldToScreenPoint(points[num].transform.position));
+        Debug.Log("num: " + pointIndex);
+        Vector3 pointPos = mainCam.ScreenToWorldPoint(UICam.GetComponent<Camera>().WorldToScreenPoint(points[pointIndex].transform.position));
         pointPos.z = z;
         sphere.transform.position = pointPos;
-        if (num < currentLevelObject.transform.childCount - 1)
+        if (pointIndex < currentLevelObject.transform.childCount - 1)
         {
-            num++;
+            pointIndex++;
         }
         else
         {
-            num = 0;
+            pointIndex = 0;
         }
 
         Invoke("UpdateSpherePosition", 1);
@@ -224,30 +224,30 @@ public class Symmetry : MonoBehaviour
     private bool CheckSymmetry()
     {
         // Counts a sequin as flipped when the z component of its rotation quaternion is above 0.1.
-        int counter = 0;
+        int flipped = 0;
         int rotateCount = sequinsRotate.Count;
         int noRotateCount = sequinsNoRotate.Count;
         foreach (GameObject obj in sequinsRotate)
         {
             if (obj.transform.rotation.z > 0.1f)
             {
-                counter++;
+                flipped++;
             }
         }
 
-        int counter1 = 0;
+        int wronglyFlipped = 0;
         foreach (GameObject obj in sequinsNoRotate)
         {
             if (obj.transform.rotation.z > 0.1f)
             {
-                counter1++;
+                wronglyFlipped++;
             }
         }
 
         // Win needs at least 90% of targets flipped and at most 30% of the rest, both floored; for
-        // example 20 targets and 50 others need counter >= 18 and counter1 <= 15. With empty lists
-        // both bounds are 0.
-        if (counter >= Mathf.FloorToInt(rotateCount / 100f * 90f) && counter1 <= Mathf.FloorToInt(noRotateCount / 100f * 30f))
+        // example 20 targets and 50 others need flipped >= 18 and wronglyFlipped <= 15. With empty
+        // lists both bounds are 0.
+        if (flipped >= Mathf.FloorToInt(rotateCount / 100f * 90f) && wronglyFlipped <= Mathf.FloorToInt(noRotateCount / 100f * 30f))
         {
             return true;
         }
