@@ -7,15 +7,15 @@ public class Example_CategoryButtonSubmenuClose : MonoBehaviour
 {
     void OnEnable()
     {
-        CategoryButton.OnSubmenuClose += SomeFunction;
+        CategoryButton.OnSubmenuClose += LogSubmenuClose;
     }
 
     void OnDisable()
     {
-        CategoryButton.OnSubmenuClose -= SomeFunction;
+        CategoryButton.OnSubmenuClose -= LogSubmenuClose;
     }
 
-    void SomeFunction()
+    void LogSubmenuClose()
     {
         Debug.Log("Category Submenu Close!");
     }

@@ -7,15 +7,15 @@ public class Example_UpgradeButtonOnPress : MonoBehaviour {
 
     void OnEnable()
     {
-        UpgradeButton.OnUpgradeButtonPress += SomeFunction;
+        UpgradeButton.OnUpgradeButtonPress += LogUpgradeButtonPress;
     }
 
     void OnDisable()
     {
-        UpgradeButton.OnUpgradeButtonPress -= SomeFunction;
+        UpgradeButton.OnUpgradeButtonPress -= LogUpgradeButtonPress;
     }
 
-    void SomeFunction(int categoryIndex, int itemIndex)
+    void LogUpgradeButtonPress(int categoryIndex, int itemIndex)
     {
         Debug.Log("categoryIndex: " + categoryIndex + " | itemIndex: " + itemIndex);
     }

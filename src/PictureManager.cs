@@ -35,18 +35,16 @@ public class PictureManager : MonoBehaviour
     {
         Instance = this;
 
-        Color darkbrown;
-
-        darkbrown = new Color();
+        Color transparent = new Color();
         // Only alpha is set, so the erase colour is fully transparent black.
-        darkbrown.a = 0f;
+        transparent.a = 0f;
 
         // Sized from drawTexture; ClearTexture assumes any texture passed has the same width and
         // height, or SetPixels gets the wrong array length.
         eraseColors = new Color[drawTexture.width * drawTexture.height];
         for (int i = 0; i < eraseColors.Length; ++i)
         {
-            eraseColors[i] = darkbrown;
+            eraseColors[i] = transparent;
         }
 
 		screenRect = new Rect(0, 0, drawTexture.width, drawTexture.height);

@@ -53,11 +53,11 @@ public class QuizLevelItem : MonoBehaviour {
         }
     }
 
-    void DisableObjs(GameObject[] mass)
+    void DisableObjs(GameObject[] objs)
     {
-        foreach (var i in mass)
+        foreach (var obj in objs)
         {
-            i.SetActive(false);
+            obj.SetActive(false);
         }
     }
 

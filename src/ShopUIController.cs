@@ -74,10 +74,10 @@ public class ShopUIController : SelectScript
             if (useShopItemsGenerator)
             {
                 //build category button
-                GameObject armatureTab = NGUITools.AddChild(categoryContainer, categoryButtonPrefab);
-                categoryContent = armatureTab.GetComponentInChildren<UIGrid>();
+                GameObject categoryTab = NGUITools.AddChild(categoryContainer, categoryButtonPrefab);
+                categoryContent = categoryTab.GetComponentInChildren<UIGrid>();
 
-                CategoryButton categoryScript = armatureTab.GetComponent<CategoryButton>();
+                CategoryButton categoryScript = categoryTab.GetComponent<CategoryButton>();
                 categoryScript.SetIcon(shopCore.upgradeList[categoryIndex].categoryIcon);
 
                 categoryButtons.Add(categoryScript);

@@ -56,10 +56,10 @@ public class SoundPlayer: MonoBehaviour
 	{
 		// Every asset under Resources/Sounds must be an AudioClip and names must be unique, or the
 		// loop cast or Add throws.
-		Object[]sd = Resources.LoadAll("Sounds");
-		if(sd.Length>0)
+		Object[]clips = Resources.LoadAll("Sounds");
+		if(clips.Length>0)
 		{
-			foreach (AudioClip item in sd) {
+			foreach (AudioClip item in clips) {
 				sounds.Add(item.name,item);
 			}
 		}

@@ -123,10 +123,10 @@ namespace Pet
 
         public static bool CheckInternetConnection()
         {
-            string HtmlText = "http://www.google.com";
+            string url = "http://www.google.com";
 
             // Synchronous request; it blocks the calling thread until a response or timeout.
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(HtmlText);
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 
             try
             {
@@ -155,9 +155,9 @@ namespace Pet
         /// </summary>
         public static bool CheckInternetConnectionCallback(Action callback)
         {
-            string HtmlText = "http://www.google.com";
+            string url = "http://www.google.com";
 
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(HtmlText);
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 
             try
             {

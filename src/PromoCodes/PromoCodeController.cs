@@ -121,9 +121,8 @@ public class PromoCodeController : MonoBehaviour
 	DateTime GenerateDateTimeFromVector3 (Vector3 expireDate)
 	{
 		// Builds month.day.year, which the invariant culture reads month first.
-		string dateFormat = expireDate.y + "." + expireDate.x + "." + expireDate.z;
-		DateTime message = Convert.ToDateTime (dateFormat, CultureInfo.InvariantCulture);
-		return message;
+		string dateText = expireDate.y + "." + expireDate.x + "." + expireDate.z;
+		return Convert.ToDateTime (dateText, CultureInfo.InvariantCulture);
 	}
 
 	public void OpenPromoWindow ()
