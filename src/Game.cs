@@ -297,9 +297,9 @@ public class Game : MonoBehaviour
     private bool takeScreenshot;
     private Texture2D photo;
     /// <summary>
-    /// Angle for lerping at paint menu
+    /// Screen height the sequins turn toward while the painter sweep runs
     /// </summary>
-    private float lerpAngle;
+    private float sweepHeight;
 
     /// <summary>
     /// While true, Update sweeps the sequins up during the second painter pass.
@@ -418,19 +418,19 @@ public class Game : MonoBehaviour
             if (paintSide == PaintSide.Second)
                 if (menuState == MenuState.Painter)
                 {
-                    // Runs each frame until lerpAngle passes the screen height plus 100. With a
+                    // Runs each frame until sweepHeight passes the screen height plus 100. With a
                     // 0.05 lerp toward height + 200 the value closes 5% of the gap per frame, so
                     // it passes +100 in about 14 frames after starting at -100 (gap 300 → 100
                     // needs 0.95^n ≤ 1/3).
-                    if (lerpAngle < SequinsController.I.cam.pixelHeight + 100)
+                    if (sweepHeight < SequinsController.I.cam.pixelHeight + 100)
                     {
                         // Touch flipping stays off while the sweep runs.
                         SequinsController.I.enabled = false;
-                        lerpAngle = Mathf.Lerp(lerpAngle, SequinsController.I.cam.pixelHeight + 200, 0.05f);
+                        sweepHeight = Mathf.Lerp(sweepHeight, SequinsController.I.cam.pixelHeight + 200, 0.05f);
                         foreach (var obj in SequinsController.I.objs)
                         {
                             // Convert angle to world point and rotate item
-                            RectTransformUtility.ScreenPointToWorldPointInRectangle(SequinsController.I.main, new Vector2(SequinsController.I.cam.pixelWidth / 2, lerpAngle), SequinsController.I.cam, out SequinsController.I.mainPos);
+                            RectTransformUtility.ScreenPointToWorldPointInRectangle(SequinsController.I.main, new Vector2(SequinsController.I.cam.pixelWidth / 2, sweepHeight), SequinsController.I.cam, out SequinsController.I.mainPos);
                             Quaternion head = Quaternion.LookRotation(new Vector3(obj.transform.position.x, SequinsController.I.mainPos.y, obj.transform.position.z - 0.2f) - obj.transform.position, Vector3.up);
                             // Only y and z are kept, with y randomized by ±0.2 and w = 0, which
                             // gives each sequin a slightly different tilt; the result is not
@@ -927,7 +927,7 @@ public class Game : MonoBehaviour
                 paintSide = PaintSide.Second;
                 // -100 starts the sweep below the screen; Update raises it until it passes the
                 // screen height plus 100.
-                lerpAngle = -100;
+                sweepHeight = -100;
                 // The second side starts from a cleared texture, then becomes the painter's base.
                 PictureManager.Instance.ClearTexture(paintTexture1);
                 SetPainterSettings.I.SendMessage("SetBaseTex", paintTexture1);

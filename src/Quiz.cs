@@ -73,7 +73,7 @@ public class Quiz : MonoBehaviour
     public Color side1Color;
     public Color side2Color;
 
-    private float lerpAngle;
+    private float sweepHeight;
     private bool rotate;
     private int state;
 
@@ -183,12 +183,12 @@ public class Quiz : MonoBehaviour
         {
             // Drives the sweep target from one fifth of screen height upward; the dialog opens
             // when it passes four fifths.
-            lerpAngle = Mathf.Lerp(lerpAngle,SequinsController.I.cam.pixelHeight + 200f, 0.1f);
+            sweepHeight = Mathf.Lerp(sweepHeight,SequinsController.I.cam.pixelHeight + 200f, 0.1f);
 
             foreach (GameObject o in SequinsController.I.objs)
             {
                 RectTransformUtility.ScreenPointToWorldPointInRectangle(SequinsController.I.main,
-                    new Vector2(SequinsController.I.cam.pixelWidth / 2, lerpAngle),
+                    new Vector2(SequinsController.I.cam.pixelWidth / 2, sweepHeight),
                     SequinsController.I.cam, out SequinsController.I.mainPos);
 
                 Quaternion rot = Quaternion.LookRotation(new Vector3(o.transform.position.x, SequinsController.I.mainPos.y, o.transform.position.z-0.2f) - o.transform.position, Vector3.up);
@@ -200,7 +200,7 @@ public class Quiz : MonoBehaviour
 
             SequinsController.I.CheckActive();
 
-            if (lerpAngle >= SequinsController.I.cam.pixelHeight - (SequinsController.I.cam.pixelHeight / 5))
+            if (sweepHeight >= SequinsController.I.cam.pixelHeight - (SequinsController.I.cam.pixelHeight / 5))
             {
                 rotate = false;
                 // state 1 opens the win dialog, state 2 the category-complete dialog, each one
@@ -332,7 +332,7 @@ public class Quiz : MonoBehaviour
             answer.transform.parent.GetComponent<BoxCollider>().enabled = false;
         }
         state = 1;
-        lerpAngle = SequinsController.I.cam.pixelHeight / 5;
+        sweepHeight = SequinsController.I.cam.pixelHeight / 5;
         rotate = true;
         // Fewer rounds of flipping earn more stars: one round gives 3, two give 2, three give 1.
         stars = 4 - counterTouches;
@@ -363,7 +363,7 @@ public class Quiz : MonoBehaviour
     private void FinnishCategory()
     {
         state = 2;
-        lerpAngle = SequinsController.I.cam.pixelHeight / 5;
+        sweepHeight = SequinsController.I.cam.pixelHeight / 5;
         rotate = true;
         stars = 4 - counterTouches;
         for (int i = 0; i < stars; i++)
