@@ -368,21 +368,20 @@ public class Game : MonoBehaviour
             ShowMain();
             switch (PlayerPrefs.GetInt("MenuState"))
             {
-                // 6 and 7 are the ordinals of MenuState.Symmetry and MenuState.Quiz, but here they
-                // select the picture menus and the quiz menu.
-                case 6:
+                // Coming back from Symmetry reopens the picture menus, from Quiz the quiz menu.
+                case (int)MenuState.Symmetry:
                     if (PlayerPrefs.HasKey("MenuMode"))
                     {
-                        // MenuMode 3 (Quiz) has no case here, so no menu opens for it.
+                        // Mode.Quiz has no case here, so no menu opens for it.
                         switch (PlayerPrefs.GetInt("MenuMode"))
                         {
-                            case 0:
+                            case (int)Mode.Hard:
                                 OpenHardMenu();
                                 break;
-                            case 1:
+                            case (int)Mode.Easy:
                                 OpenEasyMenu();
                                 break;
-                            case 2:
+                            case (int)Mode.Make:
                                 OpenMakeMenu();
                                 break;
                         }
@@ -392,7 +391,7 @@ public class Game : MonoBehaviour
                         OpenHardMenu();
                     }
                     break;
-                case 7:
+                case (int)MenuState.Quiz:
                     OpenQuizMenu();
                     // "ModeToggle" set to 1 also reopens the last quiz category; it is cleared
                     // first so this happens only once.
@@ -981,7 +980,7 @@ public class Game : MonoBehaviour
     /// </summary>
     public void SaveMode()
     {
-        // Stores the Mode ordinal, which UpdateSelectMode reads back as 0, 1 or 2.
+        // Stores the Mode ordinal, which UpdateSelectMode reads back.
         PlayerPrefs.SetInt("MenuMode", (int)mode);
         PlayerPrefs.SetString("QuizMode", quizMode.ToString());
     }

@@ -23,12 +23,12 @@ public class MenuButton : MonoBehaviour
                 Game.I.ShowMain();
                 break;
             case Game.MenuState.Symmetry:
-                // For Symmetry and Quiz only the menu state is stored (6 and 7) for a later load;
-                // no screen changes here.
-                PlayerPrefs.SetInt("MenuState", 6);
+                // For Symmetry and Quiz only the menu state is stored for a later load; no screen
+                // changes here.
+                PlayerPrefs.SetInt("MenuState", (int)Game.MenuState.Symmetry);
                 break;
             case Game.MenuState.Quiz:
-                PlayerPrefs.SetInt("MenuState", 7);
+                PlayerPrefs.SetInt("MenuState", (int)Game.MenuState.Quiz);
                 Quiz.I.SaveStars();
                 break;
             default:

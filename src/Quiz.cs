@@ -584,14 +584,14 @@ public class Quiz : MonoBehaviour
     public void SaveModeAndGoToMain()
     {
         PlayerPrefs.SetInt("ModeToggle", 1);
-        PlayerPrefs.SetInt("MenuState", 7);
+        PlayerPrefs.SetInt("MenuState", (int)Game.MenuState.Quiz);
         SaveStars();
         SceneManager.LoadScene("Main");
     }
 
     public void SaveModeAndGoToMainCategories()
     {
-        PlayerPrefs.SetInt("MenuState", 7);
+        PlayerPrefs.SetInt("MenuState", (int)Game.MenuState.Quiz);
         SaveStars();
         SceneManager.LoadScene("Main");
     }

@@ -304,9 +304,9 @@ public class Symmetry : MonoBehaviour
         if(levelCounter == levelNumber)
         {
             // At the end of the set, marks the item named by "CurrentLockItem" as unlocked and
-            // stores MenuState 6; no new level is loaded here.
+            // stores the Symmetry menu state; no new level is loaded here.
             PlayerPrefs.SetInt("lockitem_" + PlayerPrefs.GetInt("CurrentLockItem"), 1);
-            PlayerPrefs.SetInt("MenuState", 6);
+            PlayerPrefs.SetInt("MenuState", (int)Game.MenuState.Symmetry);
             
         }
         else
