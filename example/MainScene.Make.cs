@@ -2,7 +2,7 @@ using UnityEngine;
 using static Build;
 
 /// <summary>
-/// "Main", jobs 6 to 9: the make grid's tiles (New, Photo, Painter) and its saved presets, the make
+/// "Main": the make grid's tiles (New, Photo, Painter) and its saved presets, the make
 /// menu (colour and texture buttons of each side, Save), the photo view on the camera, the painter
 /// (canvas, brush width, brush colours, Done) and its picture slides.
 /// </summary>

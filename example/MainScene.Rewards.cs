@@ -4,7 +4,7 @@ using PromoCodes;
 using UnityEngine;
 using static Build;
 
-/// <summary>"Main"'s rewards (jobs 18 to 21): the timed gifts and the reward dialogs, the roulette,
+/// <summary>"Main"'s rewards: the timed gifts and the reward dialogs, the roulette,
 /// the daily rewards' bonus panel and the promo codes window, opened from a bar of the picture menu.</summary>
 public static partial class MainScene
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using static Build;
 
 /// <summary>
-/// The shop of "Main" (job 22): a carousel of three items (the third locked, bought through the
+/// The shop of "Main": a carousel of three items (the third locked, bought through the
 /// shop lock dialog), ShopCore with three upgrades (one CustomLvl) for each item, the category tab
 /// and upgrade button prefabs ShopUIController builds from, and the two example listeners.
 /// </summary>

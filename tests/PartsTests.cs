@@ -6,7 +6,7 @@ using Xunit;
 
 public class PartsTests : GameTest
 {
-    [Fact] // job 23
+    [Fact]
     public void BestTimeKeepsTheLowestTimeAndShowsItAsMinutesAndSeconds()
     {
         Assert.Equal("--:--", Text("BestScoreLabel"));
@@ -41,7 +41,7 @@ public class PartsTests : GameTest
         Assert.Equal(55, PlayerPrefs.GetInt("BestScore"));
     }
 
-    [Fact] // job 24
+    [Fact]
     public void TheStartLoadsMainBehindTheLoadingDotsAndAButtonLoadsItAgain()
     {
         Host.Reset();
@@ -70,7 +70,7 @@ public class PartsTests : GameTest
         Assert.Equal("Loading", LoadingScreen.Instance.loadingLabel.text);
     }
 
-    [Theory] // job 25
+    [Theory]
     [InlineData(ScreenFaderPlayDirection.FadeIn, 0.5f, 1f)]
     [InlineData(ScreenFaderPlayDirection.FadeOut, 0.5f, 0f)]
     [InlineData(ScreenFaderPlayDirection.FadeInOut, 1f, 0f)]
@@ -86,7 +86,7 @@ public class PartsTests : GameTest
         Assert.False(sheet.GetComponent<TweenAlpha>().enabled);
     }
 
-    [Fact] // job 26
+    [Fact]
     public void SoundsPlayOnceLoopStopMuteAndSetPitchAndVolume()
     {
         var sp = SoundPlayer.Instance;
@@ -141,7 +141,7 @@ public class PartsTests : GameTest
         Assert.False(sp.loopSoundSource.isPlaying);
     }
 
-    [Fact] // job 27
+    [Fact]
     public void TiltTurnsTheTiltObjectAndTheSequinMaterialsShine()
     {
         var tilt = Find("Tilt");
@@ -157,7 +157,7 @@ public class PartsTests : GameTest
         Assert.Equal(Matrix4x4.identity, Segmenting.I.mat1.GetMatrix("_Rotation"));
     }
 
-    [Fact] // job 28
+    [Fact]
     public void FpsParticlesUrlAndGridSizesWork()
     {
         Run("wait 0.5");

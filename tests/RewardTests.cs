@@ -29,7 +29,7 @@ public class RewardTests : GameTest
         player.Frames(Host.FrameTime);
     }
 
-    // ---- job 18: timed reward ----
+    // ---- timed reward ----
 
     [Fact]
     public void TimedGiftPaysOnceThenCountsDown()
@@ -67,7 +67,7 @@ public class RewardTests : GameTest
         Assert.True(Active("FreeGift/Glow"));
     }
 
-    // ---- job 19: roulette ----
+    // ---- roulette ----
 
     static Roulette Wheel { get { return Find("Wheel").GetComponent<Roulette>(); } }
 
@@ -115,7 +115,7 @@ public class RewardTests : GameTest
         Assert.Equal(1500 + prizes[2].num + prizes[0].num, Currency);
     }
 
-    // ---- job 20: daily rewards ----
+    // ---- daily rewards ----
 
     DailyRewardsController OpenBonusPanel()
     {
@@ -223,7 +223,7 @@ public class RewardTests : GameTest
         Assert.Equal(1500, Currency);
     }
 
-    // ---- job 21: promo codes ----
+    // ---- promo codes ----
 
     [Fact]
     public void TypedCodePaysOnceAndClosesTheWindow()
