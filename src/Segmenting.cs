@@ -69,9 +69,9 @@ public class Segmenting : MonoBehaviour
             // sequin gets a slight tilt.
             item.transform.rotation = new Quaternion(item.transform.rotation.x, item.transform.rotation.y+Random.Range(-0.1f,0.1f), item.transform.rotation.z, item.transform.rotation.w);
         }
-        // Grids are built only in the default menu state. Later loads reuse the ones that were
+        // Grids are built only in the Menu state. Later loads reuse the ones that were
         // kept alive.
-        if (Game.I.menuState == default(Game.MenuState))
+        if (Game.I.menuState == Game.MenuState.Menu)
         {
 
             Vector3 lb = Game.I.cams[0].ScreenToWorldPoint(Game.I.UICam.GetComponent<Camera>().WorldToScreenPoint(leftBottomPoint.position));
@@ -115,7 +115,7 @@ public class Segmenting : MonoBehaviour
     }
 
     /// <summary>
-    /// Main hides both grids. Play, edit, photo and paint states and the default state use def, and
+    /// Main hides both grids. Play, edit, photo and paint states and the Menu state use def, and
     /// every other state uses mini.
     /// </summary>
     public void ChangePattern()
@@ -127,7 +127,7 @@ public class Segmenting : MonoBehaviour
         }
         else if(Game.I.menuState == Game.MenuState.Game || Game.I.menuState == Game.MenuState.Make
             || Game.I.menuState == Game.MenuState.Photo || Game.I.menuState == Game.MenuState.Painter
-            || Game.I.menuState == default(Game.MenuState))
+            || Game.I.menuState == Game.MenuState.Menu)
         {
             pattern = Pattern.def;
             Change();
